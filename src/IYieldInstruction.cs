@@ -1,0 +1,9 @@
+/// <summary>
+/// Exposes completion through IsFinished and an early stop through Cancel.
+/// </summary>
+public interface IYieldInstruction {
+    bool IsFinished {
+        get;
+    }
+    void Cancel();
+}

@@ -1,0 +1,71 @@
+using UnityEngine;
+
+public abstract class SpecialBlock : Block {
+
+    public SpriteRenderer TopArrow;
+    public SpriteRenderer BotArrow;
+
+    public Animation Anim;
+
+    public ParticleSystem Particle;
+
+    enum SymbolSides { Over, Under }
+
+    public override void Show(bool animate) {
+        base.Show(animate);
+        if (animate) {
+            ToggleSymbol(SymbolSides.Under);
+        }
+        else {
+            this.BotArrow.color = Color.white;
+            this.TopArrow.color = Sweeper.Colors.whiteClear;
+            this.BotArrow.gameObject.SetActive(true);
+            this.TopArrow.gameObject.SetActive(false);
+        }
+    }
+
+    public override void Hide(bool animate) {
+
+        base.Hide(animate);
+        if (animate) {
+            ToggleSymbol(SymbolSides.Over);
+        }
+        else {
+            this.TopArrow.color = Color.white;
+            this.BotArrow.color = Sweeper.Colors.whiteClear;
+            this.BotArrow.gameObject.SetActive(false);
+            this.TopArrow.gameObject.SetActive(true);
+        }
+    }
+
+    void ToggleSymbol(SymbolSides side) {
+
+        // The bottom arrow is the visible symbol while shown, the top one while hidden; the
+        // faded-out arrow is deactivated once its fade finishes.
+        GameObject under = BotArrow.gameObject;
+        GameObject over = TopArrow.gameObject;
+
+        if (side == SymbolSides.Under) {
+            under.SetActive(true);
+
+            LeanTween.color(under, Color.white, FadeDuration);
+            // White minus black is white with alpha 0, so this fades to transparent.
+            LeanTween.color(over, Color.white - Color.black, FadeDuration).setOnComplete(() =>
+            {
+                over.SetActive(false);
+            });
+        }
+        else {
+            over.SetActive(true);
+
+            LeanTween.color(over, Color.white, FadeDuration);
+            LeanTween.color(under, Color.white - Color.black, FadeDuration).setOnComplete(() =>
+            {
+                under.SetActive(false);
+            });
+        }
+    }
+
+
+    public abstract void LoadSprite();
+}
