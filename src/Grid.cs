@@ -1011,9 +1011,9 @@ public class Grid : MonoBehaviour
 		// Habilida as celulas adjacentes
 		PlayerObject.GetComponent<Player>().CurrentCell = gridCell;
 
-		// Blank, start and already-passed cells are safe to stand on, so a stale flag is removed
+		// Blue, start and already-passed cells are safe to stand on, so a stale flag is removed
 		// and the next moves are offered unless BlockAdjList is set.
-		if (gridCell.Type == Sweeper.Types.Blank ||
+		if (gridCell.Type == Sweeper.Types.Blue ||
 				gridCell.Type == Sweeper.Types.Start ||
 				gridCell.PlayerPassed)
 		{
@@ -1043,7 +1043,7 @@ public class Grid : MonoBehaviour
 			else
 			{
 				// resetar animação quando anda
-				if (gridCell.Type == Sweeper.Types.Blank)
+				if (gridCell.Type == Sweeper.Types.Blue)
 				{
 					ca.BodyAnimator.SetTrigger("Reset");
 				}
@@ -1458,8 +1458,8 @@ public class Grid : MonoBehaviour
 
 		MonoBehaviourSingleton<EndLevelMenu>.Instance
 		.Show((callSpecial)
-						? EndLevelMenu.EndLevelTypes.NextIslandAvailable
-						: EndLevelMenu.EndLevelTypes.Win
+						? EndLevelMenu.EndLevelTypes.Special
+						: EndLevelMenu.EndLevelTypes.Next
 			 );
 	}
 
@@ -1535,7 +1535,7 @@ public class Grid : MonoBehaviour
 			{
 				for (int pY = 0; pY < Height && successGuard == false; pY++)
 				{
-					if (GetCell(pX, pY).Type == Sweeper.Types.Blank)
+					if (GetCell(pX, pY).Type == Sweeper.Types.Blue)
 						if (GetCell(pX, pY).IsFlagged)
 						{
 							GetCell(pX, pY).SetFlag(false);

@@ -189,7 +189,7 @@ public class SceneLevel : GameScene {
         // GridAnimTime sets the gap.
         LeanTween.delayedCall(GridAnimTime, () => {
             Grid.instance.SetEvt_StartBlockReady(Grid.instance.PreparePlayer);
-            Grid.instance.NewGridAnimation();
+            Grid.instance.NewGridAnimation(true, false);
         });
     }
 

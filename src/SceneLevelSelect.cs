@@ -239,7 +239,7 @@ public class SceneLevelSelect : GameScene {
     IEnumerator<float> _AnimateSpecial(SpecialIslandObject sio) {
 
         var lockAnim = sio.Lock.GetComponent<Animator>();
-        MonoBehaviourSingleton<CameraMovement>.Instance.SoftFocus(lockAnim.transform.position + Vector3.down * 312.7f, fillScreen: true);
+        MonoBehaviourSingleton<CameraMovement>.Instance.SoftFocus(lockAnim.transform.position + Vector3.down * 312.7f, true, true);
         SoundEffectsPlayer.Instance.Play("sfx-advunlock-1-zoom-in");
         yield return Timing.WaitForSeconds(0.4f);
 
@@ -258,7 +258,7 @@ public class SceneLevelSelect : GameScene {
 
         var messageAnim = sio.Message.GetComponent<Animator>();
 
-        MonoBehaviourSingleton<CameraMovement>.Instance.SoftFocus(sio.transform.position, fillScreen: true, moveDown: true);
+        MonoBehaviourSingleton<CameraMovement>.Instance.SoftFocus(sio.transform.position, true, true);
         SoundEffectsPlayer.Instance.Play("sfx-advunlock-4-focus");
         yield return Timing.WaitForSeconds(0.5f);
         messageAnim.gameObject.SetActive(true);

@@ -89,7 +89,7 @@ public class TextSelector : MonoBehaviour {
 		LeanTween.color(gl,Color.white,16*.01f);
 	}
 
-	public void AnimShrink(System.Action act){
+	public void AnimShrink(System.Action act = null){
 		var gl = Glow.gameObject;
 
 		if (gl.activeInHierarchy) {

@@ -1,0 +1,123 @@
+// Stands in for the Google Play Games plugin's PlayGamesPlatform: the social platform that signs a
+// local player in (the answer comes on a later frame, as the service's does), keeps achievement
+// progress in a file under Application.persistentDataPath and hands out the saved-game client.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SocialPlatforms;
+using GooglePlayGames.BasicApi.SavedGame;
+
+namespace GooglePlayGames
+{
+    public class PlayGamesPlatform : ISocialPlatform
+    {
+        private readonly ILocalUser user = new PlayGamesLocalUser();
+
+        public static void Activate()
+        {
+            Social.Active = new PlayGamesPlatform();
+        }
+
+        public ILocalUser localUser
+        {
+            get { return user; }
+        }
+
+        public ISavedGameClient SavedGame { get; } = new LocalSavedGameClient();
+
+        // Keeps the highest progress reported for each id, one "id<TAB>progress" line each.
+        public void ReportProgress(string achievementID, double progress, Action<bool> callback)
+        {
+            string folder = Path.Combine(Application.persistentDataPath, "PlayGames");
+            string path = Path.Combine(folder, "Achievements.txt");
+            Directory.CreateDirectory(folder);
+
+            Dictionary<string, double> kept = new Dictionary<string, double>();
+            if (File.Exists(path))
+            {
+                foreach (string line in File.ReadAllLines(path))
+                {
+                    string[] parts = line.Split('\t');
+                    kept[parts[0]] = double.Parse(parts[1], CultureInfo.InvariantCulture);
+                }
+            }
+
+            double old;
+            if (!kept.TryGetValue(achievementID, out old) || progress > old)
+            {
+                kept[achievementID] = progress;
+                List<string> lines = new List<string>();
+                foreach (KeyValuePair<string, double> each in kept)
+                {
+                    lines.Add(each.Key + "\t" + each.Value.ToString("R", CultureInfo.InvariantCulture));
+                }
+                File.WriteAllLines(path, lines);
+            }
+
+            callback(true);
+        }
+
+        // There is no achievements screen here.
+        public void ShowAchievementsUI()
+        {
+        }
+    }
+
+    internal class PlayGamesLocalUser : ILocalUser
+    {
+        public void Authenticate(Action<bool> callback)
+        {
+            SignInHost.Get().Request(callback);
+        }
+
+        public bool authenticated
+        {
+            get { return SignInHost.Get().SignedIn; }
+        }
+    }
+
+    // Lives on a hidden object that survives scene loads and answers sign-in requests in Update,
+    // on a frame after the one that asked.
+    internal class SignInHost : MonoBehaviour
+    {
+        private static SignInHost host;
+
+        public bool SignedIn;
+        private readonly List<Action<bool>> pending = new List<Action<bool>>();
+        private int requestFrame;
+
+        public static SignInHost Get()
+        {
+            if (host == null)
+            {
+                host = new GameObject("PlayGamesSignIn").AddComponent<SignInHost>();
+                DontDestroyOnLoad(host.gameObject);
+            }
+            return host;
+        }
+
+        public void Request(Action<bool> callback)
+        {
+            pending.Add(callback);
+            requestFrame = Time.frameCount;
+        }
+
+        private void Update()
+        {
+            if (pending.Count == 0 || Time.frameCount <= requestFrame)
+            {
+                return;
+            }
+
+            SignedIn = true;
+            Action<bool>[] due = pending.ToArray();
+            pending.Clear();
+            foreach (Action<bool> callback in due)
+            {
+                callback(true);
+            }
+        }
+    }
+}
