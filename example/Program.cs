@@ -8,7 +8,7 @@ public static class Program
 {
 	public static int Main()
 	{
-		Engine.Build(BaseScene.Build);
+		Engine.Build(() => BaseScene.Build());
 
 		bool loaded = Engine.RunUntil(() => SceneManager.sceneCount == 2 && SceneManager.GetActiveScene().buildIndex == 1);
 

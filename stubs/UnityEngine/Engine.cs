@@ -198,7 +198,7 @@ namespace UnityEngine
 		static void Forget(GameObject go)
 		{
 			go.m_Destroyed = true;
-			go.transform.m_Destroyed = true;
+			foreach (Component c in go.m_Components) c.m_Destroyed = true;
 			s_Objects.Remove(go);
 			if (s_MouseTarget == go) s_MouseTarget = null;
 		}
@@ -263,7 +263,7 @@ namespace UnityEngine
 				bool engineType = t.Namespace != null && t.Namespace.StartsWith("UnityEngine");
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (typeof(Delegate).IsAssignableFrom(f.FieldType) || f.IsNotSerialized || f.IsInitOnly) continue;
+					if (typeof(Delegate).IsAssignableFrom(f.FieldType) || f.GetCustomAttribute<NonSerializedAttribute>() != null || f.IsInitOnly) continue;
 					if (!engineType && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
 					f.SetValue(to, CopyValue(f.GetValue(from), map, engineType));
 				}
@@ -291,11 +291,11 @@ namespace UnityEngine
 			}
 			Type type = value.GetType();
 			if (type.IsValueType) return value;
-			if (!engineType && (type.Attributes & TypeAttributes.Serializable) == 0) return null;
+			if (!engineType && type.GetCustomAttribute<SerializableAttribute>() == null) return null;
 			object clone = Activator.CreateInstance(type, true);
 			for (Type t = type; t != null; t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (!f.IsNotSerialized) f.SetValue(clone, CopyValue(f.GetValue(value), map, engineType));
+					if (f.GetCustomAttribute<NonSerializedAttribute>() == null) f.SetValue(clone, CopyValue(f.GetValue(value), map, engineType));
 			return clone;
 		}
 

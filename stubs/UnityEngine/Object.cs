@@ -22,7 +22,7 @@ namespace UnityEngine
 
 		public override string ToString() { return name; }
 
-		public override bool Equals(object other) { return other is Object o ? this == o : other == null && IsNull(this); }
+		public override bool Equals(object other) { return other == null ? IsNull(this) : ReferenceEquals(this, other); }
 
 		public override int GetHashCode() { return m_InstanceId; }
 

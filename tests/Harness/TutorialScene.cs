@@ -1,0 +1,7 @@
+// The tutorial scene (build index 3).
+static class TutorialScene
+{
+	public static void Build()
+	{
+	}
+}
