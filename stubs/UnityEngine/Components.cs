@@ -45,19 +45,29 @@ namespace UnityEngine
 	}
 
 	/// <summary>
-	/// Records the state it is told to play and the triggers it is given, in order.
+	/// Records the state it is told to play, how many times a state was started, and the triggers it
+	/// is given, in order.
 	/// </summary>
 	public class Animator : Behaviour
 	{
 		public float speed = 1f;
 		public string CurrentState;
+		public int Plays;
 		public readonly List<string> Triggers = new List<string>();
 
 		public void SetTrigger(string name) { Triggers.Add(name); }
 
-		public void Play(string stateName, int layer = -1, float normalizedTime = 0f) { CurrentState = stateName; }
+		public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
+		{
+			CurrentState = stateName;
+			Plays++;
+		}
 
-		public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f) { CurrentState = stateName; }
+		public void CrossFadeInFixedTime(string stateName, float fixedTransitionDuration, int layer = -1, float fixedTimeOffset = 0f)
+		{
+			CurrentState = stateName;
+			Plays++;
+		}
 	}
 
 	public class AnimationClip : Object { }

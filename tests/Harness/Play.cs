@@ -13,16 +13,18 @@ static class Play
 	public const float SETTLE = 1f;
 
 	/// <summary>
-	/// Opens the level as the level map does, with the random numbers seeded, and waits until the
-	/// walker stands on Start with its first moves offered.
+	/// Opens the level as the level map does (the curtain closes, then the level scene loads), with the
+	/// random numbers seeded, and waits until the walker stands on Start with its first moves offered.
 	/// </summary>
 	public static Grid Level(string islandId, int levelIndex, int seed = 1)
 	{
 		UnityEngine.Random.InitState(seed);
 		GameManager.Instance.CurrentIslandId = islandId;
 		GameManager.Instance.CurrentLevelIndex = levelIndex;
-		GameManager.Instance.LoadAsync(GameManager.Instance.GetCurrentLevel().IsTutorial ? 3 : 2);
-		Assert(Engine.RunUntil(() => SceneManager.GetActiveScene().buildIndex >= 2 && Grid.instance != null
+		int scene = GameManager.Instance.GetCurrentLevel().IsTutorial ? 3 : 2;
+		Grid before = Grid.instance;
+		Vignette.Instance.Activate(true, () => GameManager.Instance.LoadAsync(scene));
+		Assert(Engine.RunUntil(() => SceneManager.GetActiveScene().buildIndex == scene && Grid.instance != null && Grid.instance != before
 			&& Grid.PlayerObject != null && Grid.instance.PossibleCellOptions != null && Grid.instance.PossibleCellOptions.Count > 0), "the level did not start");
 		Engine.Run(SETTLE);
 		return Grid.instance;
