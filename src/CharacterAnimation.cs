@@ -21,7 +21,7 @@ public class CharacterAnimation : MonoBehaviour
 	/// Height above the walker from which the claw comes down, and the time each claw move takes.
 	/// </summary>
 	public float ClawHeight = 12f;
-	public float ClawTime = 0.6f;
+	public float ClawTime = 1f;
 	/// <summary>
 	/// Idle seconds before the walker falls asleep.
 	/// </summary>

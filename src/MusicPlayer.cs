@@ -156,7 +156,7 @@ public class MusicPlayer : MonoBehaviour
 				while (i <= 1.0f) {
 						i += step * Time.deltaTime;
 						mAudioSources [mCurrentlyPlayingMusicID].volume = Mathf.Lerp (startLevel, endLevel, i);
-						yield return new WaitForSeconds (step * Time.deltaTime);
+						yield return null;
 				}
 
 				mAudioSources [mCurrentlyPlayingMusicID].Stop ();
@@ -176,7 +176,7 @@ public class MusicPlayer : MonoBehaviour
 				while (i <= 1.0f) {
 						i += step * Time.deltaTime;
 						mAudioSources [mCurrentlyPlayingMusicID].volume = Mathf.Lerp (startLevel, endLevel, i);
-						yield return new WaitForSeconds(step*Time.deltaTime);
+						yield return null;
 				}
 				
 				mAudioSources [mCurrentlyPlayingMusicID].volume = endLevel;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 [Collection("Game")]
@@ -15,17 +14,16 @@ public class StartupTests
 	[Fact]
 	public void StartingTheGameSignsInSetsUpAndLoadsTheLevelMap()
 	{
-		Island first = GameManager.Instance.CurrentProgression.Islands[0];
-		Assert.Equal(0, PlayerPrefs.GetInt(PlayerPrefsKeys.GetLevelScoreKey(first.Id, 1), -1));
+		Assert.Equal(0, m_Game.FirstLevelScoreAtStart);
 		Assert.True(PlayerPrefs.HasKey(PlayerPrefsKeys.PLAYTIME));
-		Assert.Equal(1, PlayerPrefs.GetInt(PlayerPrefsKeys.IS_PAYING_USER));
+		Assert.Equal(1, m_Game.PayingUserAtStart);
 		Assert.True(AchievementInterface.Autenticated);
 		Assert.Contains("Loading game progress from the cloud", m_Game.Log.ToString());
 		Assert.False(m_Game.SoundEnabledAtStart);
 		Assert.True(m_Game.MusicPlayingAtStart);
 		Assert.NotNull(PoolManager.Instance.transform.Find("Flag"));
 		Assert.Equal("A", BoxedTutorialDict.Dict[0].ThisIsland.Id);
-		Assert.Null(GameObject.FindObjectOfType<InitializationScript>().transform.parent);
-		Assert.Equal(1, SceneManager.GetActiveScene().buildIndex);
+		Assert.Equal(-1, GameObject.FindObjectOfType<InitializationScript>().gameObject.scene.buildIndex);
+		Assert.Equal(1, m_Game.SceneAtStart);
 	}
 }

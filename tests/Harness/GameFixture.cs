@@ -13,6 +13,9 @@ public sealed class GameFixture
 	public readonly StringWriter Log = new StringWriter();
 	public readonly bool MusicPlayingAtStart;
 	public readonly bool SoundEnabledAtStart;
+	public readonly int FirstLevelScoreAtStart;
+	public readonly int SceneAtStart;
+	public readonly int PayingUserAtStart;
 
 	public GameFixture()
 	{
@@ -31,6 +34,10 @@ public sealed class GameFixture
 
 		MusicPlayingAtStart = MusicPlayer.Instance.GetComponent<AudioSource>().isPlaying;
 		SoundEnabledAtStart = SoundEffectsPlayer.Instance.Enabled;
+		Island first = GameManager.Instance.CurrentProgression.Islands[0];
+		FirstLevelScoreAtStart = PlayerPrefs.GetInt(PlayerPrefsKeys.GetLevelScoreKey(first.Id, first.Levels[0].Index), -1);
+		SceneAtStart = SceneManager.GetActiveScene().buildIndex;
+		PayingUserAtStart = PlayerPrefs.GetInt(PlayerPrefsKeys.IS_PAYING_USER);
 		Engine.Run(2f);
 	}
 }

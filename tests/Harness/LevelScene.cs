@@ -64,7 +64,7 @@ static class LevelScene
 		grid.CamDistX = 0.92f;
 		grid.CamDistY = 0.2f;
 		grid.MobileMinSize = 8;
-		grid.DropWait = 0.05f;
+		grid.DropWait = 0.02f;
 		grid.DropDuration = 0.3f;
 		grid.FlagCountText = scene.FlagCount.GetComponentInChildren<Text>(true);
 
@@ -127,6 +127,7 @@ static class LevelScene
 		boxed.Thumb.Glow = Rect(boxed.Thumb.gameObject, "Glow").GetComponent<RectTransform>();
 		boxed.Thumb.Glow.gameObject.AddComponent<Image>();
 		boxed.icon = Rect(boxed.Thumb.gameObject, "Notification").GetComponent<RectTransform>();
+		boxed.icon.gameObject.SetActive(false);
 		boxed.AnimTime = 0.2f;
 	}
 

@@ -118,6 +118,8 @@ static class Prefabs
 		var animation = walker.AddComponent<CharacterAnimation>();
 		animation.BodyAnimator = Child<Animator>(walker, "Body");
 		animation.BodyAnimator.gameObject.AddComponent<SpriteRenderer>();
+		// the events of the walker's clips
+		animation.BodyAnimator.gameObject.AddComponent<AnimationAnchors>();
 		animation.BroomAnimator = Child<Animator>(walker, "Broom");
 		animation.NewClaw = Child(walker, "Claw").transform;
 		animation.GlassParticle = Child<ParticleSystem>(walker, "Glass");
