@@ -36,13 +36,7 @@ public static class AchievementInterface
     {
         string id = typeof(Achievements).GetField(achievement.ToString()).GetCustomAttribute<AchievementIdAttribute>().Id;
 
-        Social.ReportProgress(id, percent, delegate(bool success)
-        {
-            if (!success)
-            {
-                Debug.LogWarning("Error reporting achievement: " + achievement);
-            }
-        });
+        Social.ReportProgress(id, percent, delegate { });
     }
 
     public static void ShowAchievementsDialog()

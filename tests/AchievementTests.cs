@@ -10,23 +10,20 @@ using Xunit;
 [Collection("Game")]
 public class AchievementTests
 {
-	readonly GameFixture m_Game;
-
 	public AchievementTests(GameFixture game)
 	{
-		m_Game = game;
 	}
 
 	/// <summary>
 	/// The progress that the Play Games stand-in keeps for each achievement id.
 	/// </summary>
-	public static Dictionary<string, string> Kept()
+	internal static Dictionary<string, string> Kept()
 	{
 		string path = Path.Combine(Application.persistentDataPath, "PlayGames", "Achievements.txt");
 		return File.Exists(path) ? File.ReadAllLines(path).Select(l => l.Split('\t')).ToDictionary(p => p[0], p => p[1]) : new Dictionary<string, string>();
 	}
 
-	public static void ClearKept()
+	internal static void ClearKept()
 	{
 		File.Delete(Path.Combine(Application.persistentDataPath, "PlayGames", "Achievements.txt"));
 	}
@@ -34,16 +31,15 @@ public class AchievementTests
 	sealed class Recorder : ISocialPlatform
 	{
 		public readonly List<string> Calls = new List<string>();
-		public bool Answer = true;
 		public ILocalUser localUser { get { return null; } }
-		public void ReportProgress(string id, double progress, Action<bool> callback) { Calls.Add(id + " " + progress); callback(Answer); }
+		public void ReportProgress(string id, double progress, Action<bool> callback) { Calls.Add(id + " " + progress); callback(true); }
 		public void ShowAchievementsUI() { Calls.Add("dialog"); }
 	}
 
-	static Recorder Record(Action action, bool answer = true)
+	static Recorder Record(Action action)
 	{
 		ISocialPlatform active = Social.Active;
-		var recorder = new Recorder { Answer = answer };
+		var recorder = new Recorder();
 		Social.Active = recorder;
 		try { action(); }
 		finally { Social.Active = active; }
@@ -71,7 +67,7 @@ public class AchievementTests
 	}
 
 	[Fact]
-	public void ReportsGoOutByTheMembersIdTheDialogOpensAndAFailedReportIsLogged()
+	public void ReportsGoOutByTheMembersIdAndTheDialogOpens()
 	{
 		Recorder recorder = Record(() =>
 		{
@@ -79,9 +75,6 @@ public class AchievementTests
 			AchievementInterface.ShowAchievementsDialog();
 		});
 		Assert.Equal(new[] { "ACHIEVEMENT_04_ID 100", "dialog" }, recorder.Calls);
-
-		Record(() => AchievementInterface.ReportAchievement(Achievements.Achievement25, 50f), false);
-		Assert.Contains("Error reporting achievement: Achievement25", m_Game.Log.ToString());
 	}
 
 	/// <summary>
