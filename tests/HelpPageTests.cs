@@ -50,13 +50,12 @@ public class HelpPageTests
 		Assert.Equal(Color.white * 0.5f, Dot(help, 7));
 		Assert.True(help.icon.gameObject.activeSelf);
 
-		PressThumb(help);
+		Play.Button(UpperBar.Instance, "Tutorial");
 		Assert.True(help.WindowActive);
 		Assert.True(help.Box.gameObject.activeSelf);
-
+		Assert.Equal(GameTexts.TextualTutorial.SLIDE_1, help.Text_.text);
 		help.BtLeft.onClick.Invoke();
 		Assert.Equal(1, help.Page);
-		Assert.Equal(GameTexts.TextualTutorial.SLIDE_1, help.Text_.text);
 		for (int page = 2; page <= 5; page++)
 			help.BtRight.onClick.Invoke();
 		Assert.True(help.icon.gameObject.activeSelf);
@@ -87,7 +86,7 @@ public class HelpPageTests
 		Assert.Equal(Color.white, Dot(help, 8));
 		Assert.True(help.Thumb.NotificationOn);
 
-		for (int page = 1; page <= 7; page++)
+		for (int page = 2; page <= 7; page++)
 			help.BtRight.onClick.Invoke();
 		Assert.False(AchievementTests.Kept().ContainsKey("ACHIEVEMENT_25_ID"));
 		help.BtRight.onClick.Invoke();

@@ -23,6 +23,13 @@ public class LevelGenerationTests
 				Assert.Equal(grid.Board[x, y].Type, grid.GetCell(x, y).Type);
 		Assert.Equal(Sweeper.Types.Start, Play.Walker().Type);
 		Assert.NotNull(new BoardSolver(grid.Board).Route(level.Moves, true));
+
+		// the claw sets the walker down on Start once the tiles have dropped
+		foreach (int seed in new[] { 7034, 7062, 7100, 7200 })
+		{
+			Play.Level("C", 7, seed);
+			Assert.Equal(Sweeper.Types.Start, Play.Walker().Type);
+		}
 	}
 
 	/// <summary>

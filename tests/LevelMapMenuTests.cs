@@ -109,5 +109,14 @@ public class LevelMapMenuTests
 		menu.Arrow.onClick.Invoke();
 		Assert.False(menu.IsOn || menu.Arrow.enabled);
 		Assert.Equal(new[] { "Open", "Close" }, menu.Anim.Triggers.Skip(3));
+
+		// each item answers a press and a second one
+		foreach (Animator item in menu.MenuItems)
+		{
+			Play.Press(item.GetComponent<ButtonMenu>());
+			Play.Press(item.GetComponent<ButtonMenu>());
+		}
+		Engine.Run(1f);
+		Assert.False(LanguageMenu.Instance.Active);
 	}
 }

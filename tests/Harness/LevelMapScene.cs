@@ -149,7 +149,7 @@ static class LevelMapScene
 		menu.IconGlow = Rect(menu.Butt.gameObject, "Glow").AddComponent<Image>();
 		menu.Hamburger = Sprite(1);
 		menu.HamburgerGlow = Sprite(1.2f);
-		menu.MenuItems = new[] { "Language", "Tutorial", "Achievement", "Music", "Sound" }.Select(action =>
+		menu.MenuItems = new[] { "Language", "Achievement", "Music", "Sound" }.Select(action =>
 		{
 			GameObject button = Rect(Rect(go, action), action + " Button");
 			button.AddComponent<Button>();

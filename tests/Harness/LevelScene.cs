@@ -64,7 +64,6 @@ static class LevelScene
 		grid.CamDistX = 0.92f;
 		grid.CamDistY = 0.2f;
 		grid.MobileMinSize = 8;
-		grid.DropWait = 0.02f;
 		grid.DropDuration = 0.3f;
 		grid.FlagCountText = scene.FlagCount.GetComponentInChildren<Text>(true);
 
@@ -81,6 +80,8 @@ static class LevelScene
 		var bar = Child<UpperBar>(canvas, "Upper Bar");
 		bar.Pause = MenuButton(bar.gameObject, "Pause");
 		bar.Retry = MenuButton(bar.gameObject, "Retry");
+		// the help window's menu button
+		MenuButton(bar.gameObject, "Tutorial");
 		bar.Stars = Rect(bar.gameObject, "Stars").GetComponent<RectTransform>();
 		var stars = Child<LevelStars>(bar.Stars.gameObject, "Level Stars");
 		stars.Stars = new RectTransform[3];
@@ -129,6 +130,7 @@ static class LevelScene
 		boxed.icon = Rect(boxed.Thumb.gameObject, "Notification").GetComponent<RectTransform>();
 		boxed.icon.gameObject.SetActive(false);
 		boxed.AnimTime = 0.2f;
+		boxed.Page = 1;
 	}
 
 	static void EndLevelMenu(GameObject canvas)
