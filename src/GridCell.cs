@@ -113,9 +113,9 @@ public class GridCell : MonoBehaviour {
     }
 
     public void ActivateBlock() {
-        // Set before SetFlag so the flag is refunded first; afterwards SetFlag ignores every call.
-        PlayerPassed = true;
+        // The flag is cleared and refunded before PlayerPassed is set; afterwards SetFlag ignores every call.
         SetFlag(false);
+        PlayerPassed = true;
 
         Block _block = transform.GetComponentInChildren<Block>();
         // Only special blocks are cast to SpecialBlock; Red and Blue are the non-special types.
@@ -241,8 +241,8 @@ public class GridCell : MonoBehaviour {
     }
 
     public void SetFlag(bool active) {
-        // Once the player has stepped here the cell can never gain or lose a flag, so
-        // ActivateBlock's SetFlag(false) only clears a flag before PlayerPassed is set.
+        // Once the player has stepped here the cell can never gain or lose a flag; ActivateBlock
+        // clears its flag before setting PlayerPassed.
         if(PlayerPassed) return;
         if(Type == Sweeper.Types.Count ||
             Type == Sweeper.Types.Start ||

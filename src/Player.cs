@@ -42,8 +42,10 @@ public class Player : MonoBehaviour
 
 	void Update()
 	{
-		// only the walker on the board takes input, and not while it dies, moves or the level is over
-		if (Grid.instance == null || Grid.PlayerObject != gameObject || Grid.instance.GameOver || Grid.instance.PlayerDied || m_Moving)
+		// only the walker on the board takes input, and not while it dies, moves, the level is over or
+		// the pause menu or the help window lies in front of the board
+		if (Grid.instance == null || Grid.PlayerObject != gameObject || Grid.instance.GameOver || Grid.instance.PlayerDied || m_Moving
+			|| MenuPause.Instance.State == MenuPause.States.Paused || BoxedTutorial.Instance.WindowActive)
 		{
 			m_PressedCell = null;
 			return;

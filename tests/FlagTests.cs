@@ -12,7 +12,10 @@ public class FlagTests
 	[Fact]
 	public void HoldingATilePlacesItsFlagAndHoldingAgainRemovesIt()
 	{
+		// as after a new start, whatever a flag tutorial played before has set: the counter is in view
+		GameManager.Instance.CurrentProgression.EnableFlag = JsonUtility.FromJson<Progression>(Resources.Load<TextAsset>("Progression").text).EnableFlag;
 		Grid grid = Play.Level("B", 2);
+		Assert.Equal(Vector3.zero, ((SceneLevel)GameScene.Instance).FlagCount.anchoredPosition3D);
 		int flags = grid.FlagCount;
 		GridCell cell = grid.PossibleCellOptions[0];
 
@@ -29,8 +32,9 @@ public class FlagTests
 	}
 
 	/// <summary>
-	/// No flag goes on Start or End; a death with flags left costs one (the red tile is known); no more
-	/// flags than the count; a death with every flag placed takes back the one on a blue tile.
+	/// No flag goes on Start or End; no more flags than the count; the flag on the red tile stepped on
+	/// comes back, and the death costs one (the red tile is known); a death with every flag placed
+	/// takes back the one on a blue tile.
 	/// </summary>
 	[Fact]
 	public void FlagsAreLimitedByTheirCountAndADeathWithAllPlacedTakesOneBack()
@@ -42,17 +46,23 @@ public class FlagTests
 		Assert.Empty(Flagged(grid));
 
 		int flags = grid.FlagCount;
-		Play.Die(grid, route);
-		Assert.Equal(flags - 1, grid.FlagCount);
-
+		GridCell next = Play.ToRed(grid, route);
+		var reds = grid.GetAllCellsOfType(Sweeper.Types.Red).Where(c => c != next).Prepend(next).ToList();
 		GridCell blue = grid.GetAllCellsOfType(Sweeper.Types.Blue).First(c => !route.Contains(c.GridIndex));
-		var reds = grid.GetAllCellsOfType(Sweeper.Types.Red).Where(c => !c.PlayerPassed).ToList();
-		Play.Hold(blue);
-		foreach (GridCell red in reds)
-			Play.Hold(red);
+		foreach (GridCell cell in reds.Append(blue))
+			Play.Hold(cell);
 		Assert.Equal(0, grid.FlagCount);
-		Assert.False(reds.Last().IsFlagged);
-		Assert.Equal(reds.Count, Flagged(grid).Count());
+		Assert.False(blue.IsFlagged);
+		Assert.Equal(flags, Flagged(grid).Count());
+
+		Play.Die(grid, route);
+		Assert.False(next.IsFlagged);
+		Assert.Equal("00", grid.FlagCountText.text);
+
+		next = Play.ToRed(grid, route);
+		Play.Hold(next.IsFlagged ? next : Flagged(grid).First());
+		Play.Hold(blue);
+		Assert.Equal(0, grid.FlagCount);
 
 		Play.Die(grid, route);
 		Assert.False(blue.IsFlagged);

@@ -54,6 +54,9 @@ public class HelpPageTests
 		Assert.True(help.WindowActive);
 		Assert.True(help.Box.gameObject.activeSelf);
 		Assert.Equal(GameTexts.TextualTutorial.SLIDE_1, help.Text_.text);
+		// the window lies in front of the board
+		Play.Tap(Grid.instance.PossibleCellOptions[0]);
+		Assert.Equal(Sweeper.Types.Start, Play.Walker().Type);
 		help.BtLeft.onClick.Invoke();
 		Assert.Equal(1, help.Page);
 		for (int page = 2; page <= 5; page++)

@@ -50,12 +50,15 @@ public class MenuTests
 	[Fact]
 	public void PauseOpensTheMenuWhoseMusicAndSoundTogglesAreSaved()
 	{
-		Play.Level("A", 2);
+		Grid grid = Play.Level("A", 2);
 		AudioSource music = MusicPlayer.Instance.GetComponent<AudioSource>();
 
 		Play.Button(UpperBar.Instance, "Pause");
 		Assert.Equal(MenuPause.States.Paused, MenuPause.Instance.State);
 		Assert.True(MenuPause.Instance.MobileContent.gameObject.activeSelf);
+		// the menu lies in front of the board
+		Play.Tap(grid.PossibleCellOptions[0]);
+		Assert.Equal(Sweeper.Types.Start, Play.Walker().Type);
 
 		for (int i = 0; i < 2; i++)
 		{

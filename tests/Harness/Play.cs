@@ -82,6 +82,20 @@ static class Play
 	/// </summary>
 	public static GridCell Die(Grid grid, List<Sweeper.Coord> route)
 	{
+		GridCell red = ToRed(grid, route);
+		Tap(red);
+		Grid.PlayerObject.GetComponentInChildren<AnimationAnchors>().Ari_ReturnToPool();
+		red.GetComponentInChildren<BlockCrack>().ReturnToPool();
+		Assert(Engine.RunUntil(() => grid.GameOver || Grid.PlayerObject != null && grid.PossibleCellOptions.Count > 0), "the board did not restart");
+		Engine.Run(SETTLE);
+		return red;
+	}
+
+	/// <summary>
+	/// Walks the route until a red tile is offered; returns it.
+	/// </summary>
+	public static GridCell ToRed(Grid grid, List<Sweeper.Coord> route)
+	{
 		GridCell red = null;
 		foreach (Sweeper.Coord tap in route)
 		{
@@ -91,11 +105,6 @@ static class Play
 			Tap(grid.GetCell(tap.X, tap.Y));
 		}
 		Assert(red != null, "no red tile was offered on the way");
-		Tap(red);
-		Grid.PlayerObject.GetComponentInChildren<AnimationAnchors>().Ari_ReturnToPool();
-		red.GetComponentInChildren<BlockCrack>().ReturnToPool();
-		Assert(Engine.RunUntil(() => grid.GameOver || Grid.PlayerObject != null && grid.PossibleCellOptions.Count > 0), "the board did not restart");
-		Engine.Run(SETTLE);
 		return red;
 	}
 
