@@ -225,5 +225,8 @@ public class SceneLevel : GameScene {
         this.CurrentTutorialStep++;
         this.TutorialObjs[this.CurrentTutorialStep - 1].gameObject.SetActive(true);
         this.TutorialObjs[this.CurrentTutorialStep - 1].PreEnter();
+        // The count trackers joined the first step's board; each later board joins them here.
+        AchievementTracker.SweepCount.Initialize();
+        AchievementTracker.DeathCount.Initialize();
     }
 }

@@ -149,6 +149,7 @@ public class TutorialDynamic : MonoBehaviourSingletonPersistent<TutorialDynamic>
 	}
 
 	public void GlobalDisable() {
+		Active = false;
 		var rt = TutorialMessageObj.GetComponent<RectTransform>();
 
 		LeanTween.cancel(rt);

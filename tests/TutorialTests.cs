@@ -140,7 +140,10 @@ public class TutorialTests
 			Assert.Equal(Sweeper.Types.Start, Play.Walker().Type);
 		}
 		Assert.Equal(4, Scene.CurrentTutorialStep);
+		// a later step's board counts its sweeps too
+		int sweeps = PlayerPrefs.GetInt(PlayerPrefsKeys.SWEEP_COUNT);
 		PlayStep(grid);
+		Assert.True(PlayerPrefs.GetInt(PlayerPrefsKeys.SWEEP_COUNT) > sweeps);
 		AssertEndMenu(grid);
 		Assert.Equal(0, PlayerPrefs.GetInt(PlayerPrefsKeys.GetLevelScoreKey("A", 2), -1));
 	}
@@ -241,7 +244,26 @@ public class TutorialTests
 		Assert.False(Die(grid));
 		Assert.True(Die(grid));
 		Assert.Contains(Hint, new[] { GameTexts.Tutorial.MINES_OVERALL, GameTexts.Tutorial.MINES_COLUMN });
-		Close();
+
+		// leaving hides the window: the next level's Retry has none to close
+		Play.Button(UpperBar.Instance, "Pause");
+		Play.Button(MenuPause.Instance, "Exit");
+		AudioSource close = SoundEffectsPlayer.Instance.GetComponents<AudioSource>().Single(a => a.clip.name == "sfx-tutorial-window-close");
+		bool sound = SoundEffectsPlayer.Instance.Enabled;
+		SoundEffectsPlayer.Instance.Unmute();
+		try
+		{
+			grid = Play.Level("A", 2);
+			int closes = close.OneShots;
+			Play.Button(UpperBar.Instance, "Retry");
+			Play.Started(2, grid);
+			Assert.Equal(closes, close.OneShots);
+		}
+		finally
+		{
+			if (!sound)
+				SoundEffectsPlayer.Instance.Mute();
+		}
 
 		for (int i = 0; i < 3; i++)
 		{
