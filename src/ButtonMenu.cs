@@ -119,7 +119,7 @@ public class ButtonMenu : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
 					if (GameManager.Instance.IsLastLevelOfCurrentIsland()) {
 						Island nextIsland = GameManager.Instance.GetNextIsland();
 
-						if (GameManager.Instance.BufferedNextIsland != null) {
+						if (GameManager.Instance.BufferedNextIsland != null && !GameManager.Instance.BufferedNextIsland.IsSpecial) {
 							// Shows the island unlock on the title screen only when this win is
 							// what unlocked the next island.
 							if (!GameManager.Instance.NextIslandUnlockState_BEFORE_LastLevelWin

@@ -29,10 +29,15 @@ public class Level
     public string IslandId;
 
     /// <summary>
-    /// A level is open once a score of 0 or more is saved for it; -1 or no score means locked.
+    /// A level is open once a score of 0 or more is saved for it; -1 or no score means locked. The
+    /// first level of a special island is also open while its island is open by stars.
     /// </summary>
     public bool GetUnlocked()
     {
-        return PlayerPrefsWrapper.GetInt(PlayerPrefsKeys.GetLevelScoreKey(IslandId, Index), -1) >= 0;
+        if (PlayerPrefsWrapper.GetInt(PlayerPrefsKeys.GetLevelScoreKey(IslandId, Index), -1) >= 0)
+            return true;
+
+        Island island = GameManager.Instance.GetIslandById(IslandId).Island;
+        return Index == 1 && island.IsSpecial && island.OpenByStars();
     }
 }

@@ -145,6 +145,7 @@ public class LevelMapTests
 	public void ALevelOpensWithASavedScoreAndAnIslandWithItsFirstLevel()
 	{
 		Island b = GameManager.Instance.GetIslandById("B").Island, s = GameManager.Instance.GetIslandById("S").Island;
+		Scores("A", 0);
 		Scores("B", -1);
 		Scores("S", 0);
 		Assert.False(b.Levels[0].GetUnlocked() || b.Levels[1].GetUnlocked() || b.GetUnlocked());

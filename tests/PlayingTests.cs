@@ -106,11 +106,20 @@ public class PlayingTests
 		Island special = GameManager.Instance.GetIslandById("S").Island;
 		Assert.False(special.GetUnlocked());
 
-		Play.Win("B", 9);
+		Grid grid = Play.Win("B", 8);
 
 		Assert.True(special.GetUnlocked());
 		Assert.True(EndLevelMenu.Instance.SpecialBtsGroup.activeSelf);
 		Assert.False(EndLevelMenu.Instance.NextBtsGroup.activeSelf);
+
+		// going on and winning the next level skips the map's opening show: the island's first level is open all the same
+		Play.Button(EndLevelMenu.Instance, "Next");
+		grid = Play.Started(2, grid);
+		Play.Route(grid, Play.Solve(grid));
+		Assert.True(Engine.RunUntil(() => EndLevelMenu.Instance.AnimDone && EndLevelMenu.Instance.NextBtsGroup.activeSelf));
+		Play.Button(EndLevelMenu.Instance, "Exit");
+		LevelMapScene.Entered(null);
+		Assert.Equal(ButtonLevel.States.Unlocked, ButtonLevel.GetButton("S", 1).State);
 	}
 
 	[Fact]
