@@ -260,7 +260,7 @@ public class AndroidCloudSaver : MonoBehaviour
                 int cloudSavedLevelScorePlayerPrefs = int.Parse(Regex.Replace(matches[iter++].Value, "[\\[\\]]", string.Empty));
 
                 // Scores are merged by keeping the higher value, so a cloud restore never lowers a
-                // local score; other prefs are overwritten.
+                // local score; other prefs are overwritten unless the copy holds the -1 mark.
                 if (cloudSavedLevelScorePlayerPrefs > localSavedLevelScorePlayerPrefs)
                 {
                     PlayerPrefsWrapper.SetInt(levelScoreKeyString, cloudSavedLevelScorePlayerPrefs);
@@ -271,6 +271,12 @@ public class AndroidCloudSaver : MonoBehaviour
 
     private void Setprefs(string key, string val, bool isInt)
     {
+        // PlayerPrefsToBytes writes -1 for a setting never set, which leaves the local one as it is.
+        if (Regex.Replace(val, "[\\[\\]]", string.Empty) == "-1")
+        {
+            return;
+        }
+
         if (isInt)
         {
             PlayerPrefsWrapper.SetInt(key, int.Parse(Regex.Replace(val, "[\\[\\]]", string.Empty)));
