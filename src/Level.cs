@@ -37,7 +37,10 @@ public class Level
         if (PlayerPrefsWrapper.GetInt(PlayerPrefsKeys.GetLevelScoreKey(IslandId, Index), -1) >= 0)
             return true;
 
+        if (Index != 1)
+            return false;
+
         Island island = GameManager.Instance.GetIslandById(IslandId).Island;
-        return Index == 1 && island.IsSpecial && island.OpenByStars();
+        return island.IsSpecial && island.OpenByStars();
     }
 }
