@@ -230,8 +230,17 @@ static class LevelMapScene
 			game.Won(3);
 			game.UnlockNextLevel();
 		}
+		return Reload();
+	}
+
+	/// <summary>
+	/// Loads the map again through the curtain with the game's own selection.
+	/// </summary>
+	public static SceneLevelSelect Reload()
+	{
+		Engine.RunUntil(() => Settled);
 		SceneLevelSelect before = Current;
-		Vignette.Instance.Activate(true, () => game.LoadAsync(1));
+		Vignette.Instance.Activate(true, () => GameManager.Instance.LoadAsync(1));
 		return Entered(before);
 	}
 
