@@ -85,7 +85,7 @@ public class CameraMovement : MonoBehaviourSingleton<CameraMovement>
 
         // Leaving the area turns the press into a camera drag. The touch point is reset here so
         // the camera does not jump by the distance already moved.
-        if (ButtonLevel.ClickedButton && !ButtonLevel.ClickedButton.IsDraggingCamera && !MouseOnArea())
+        if (m_ClickedOnButton && ButtonLevel.ClickedButton && !ButtonLevel.ClickedButton.IsDraggingCamera && !MouseOnArea())
         {
             MouseArea.SetActive(false);
             ButtonLevel.ClickedButton.IsDraggingCamera = true;

@@ -10,22 +10,26 @@ using Xunit;
 [Collection("Game")]
 public class AchievementTests
 {
+	readonly GameFixture m_Game;
+
 	public AchievementTests(GameFixture game)
 	{
+		m_Game = game;
 	}
+
+	static string KeptPath => Path.Combine(Application.persistentDataPath, "PlayGames", "Achievements.txt");
 
 	/// <summary>
 	/// The progress that the Play Games stand-in keeps for each achievement id.
 	/// </summary>
 	internal static Dictionary<string, string> Kept()
 	{
-		string path = Path.Combine(Application.persistentDataPath, "PlayGames", "Achievements.txt");
-		return File.Exists(path) ? File.ReadAllLines(path).Select(l => l.Split('\t')).ToDictionary(p => p[0], p => p[1]) : new Dictionary<string, string>();
+		return File.Exists(KeptPath) ? File.ReadAllLines(KeptPath).Select(l => l.Split('\t')).ToDictionary(p => p[0], p => p[1]) : new Dictionary<string, string>();
 	}
 
 	internal static void ClearKept()
 	{
-		File.Delete(Path.Combine(Application.persistentDataPath, "PlayGames", "Achievements.txt"));
+		File.Delete(KeptPath);
 	}
 
 	sealed class Recorder : ISocialPlatform
@@ -67,14 +71,21 @@ public class AchievementTests
 	}
 
 	[Fact]
-	public void ReportsGoOutByTheMembersIdAndTheDialogOpens()
+	public void TheMapsAchievementButtonShowsTheAchievementsKeptForThePlayer()
 	{
-		Recorder recorder = Record(() =>
-		{
-			AchievementInterface.ReportAchievement(Achievements.Achievement04, 100f);
-			AchievementInterface.ShowAchievementsDialog();
-		});
-		Assert.Equal(new[] { "ACHIEVEMENT_04_ID 100", "dialog" }, recorder.Calls);
+		LevelMapScene.ToMap();
+		Directory.CreateDirectory(Path.GetDirectoryName(KeptPath));
+		File.WriteAllLines(KeptPath, new[] { "ACHIEVEMENT_04_ID\t100", "ACHIEVEMENT_13_ID\t40" });
+		SettingsMenuLevelSelect menu = SettingsMenuLevelSelect.Instance;
+		menu.Butt.onClick.Invoke();
+		int from = m_Game.Log.GetStringBuilder().Length;
+
+		Play.Button(menu, "Achievement");
+		menu.Butt.onClick.Invoke();
+
+		string shown = m_Game.Log.ToString().Substring(from);
+		Assert.Contains("Achievement ACHIEVEMENT_04_ID: 100%", shown);
+		Assert.Contains("Achievement ACHIEVEMENT_13_ID: 40%", shown);
 	}
 
 	/// <summary>

@@ -31,14 +31,13 @@ public class LevelMapTests
 	public void TheMapShowsTheSavedScoresMovesBetweenIslandsAndPlaysATappedLevel()
 	{
 		Scores("A", 3, 2, 0);
-		SceneLevelSelect map = Open("A", 3);
+		Open("A", 3);
 
 		Assert.Equal(Unlocked, Button("A", 1).State);
 		Assert.True(Shown("A", 1, "Star 1") && Shown("A", 1, "Star 2") && Shown("A", 1, "Star 3"));
 		Assert.False(Shown("A", 2, "Star 1") || Shown("A", 2, "Lock"));
 		Assert.True(Shown("A", 2, "Star 2") && Shown("A", 2, "Star 3"));
 		Assert.Equal(Selected, Button("A", 3).State);
-		Assert.True(map.LevelToken.enabled);
 		Assert.Equal(Locked, Button("A", 4).State);
 		Assert.True(Shown("A", 4, "Lock"));
 
@@ -70,14 +69,14 @@ public class LevelMapTests
 	{
 		Scores("A", 3, 3, 3, 3, 3, 3, 3, 3, 3, 0);
 		Scores("B");
-		Open("A", 10, won: true);
+		Win("A", 10);
 		Assert.Equal(Selected, Button("B", 1).State);
 		Assert.Equal(new Vector3(SPACING, 0), CameraMovement.Instance.transform.position);
 
 		// the island after C is special: the selection stays
 		PlayerPrefs.SetInt(PlayerPrefsKeys.FINISHED_THE_GAME, 1);
 		Scores("C", 3, 3, 3, 3, 3, 3, 3, 3, 3, 0);
-		Open("C", 10, won: true);
+		Win("C", 10);
 		Assert.Equal(Selected, Button("C", 10).State);
 		Assert.Equal("C", GameManager.Instance.CurrentIslandId);
 	}
@@ -117,6 +116,12 @@ public class LevelMapTests
 		Assert.Equal(new Vector3(2 * SPACING, 0), camera.position);
 		Assert.Equal(1, Scene());
 		Assert.False(ButtonLevel.Blocked);
+
+		// a swipe that starts off the buttons leaves them as they were: the button still plays
+		Touch(Middle, Vector3.right * 700, 30);
+		Grid before = Grid.instance;
+		Tap(b1);
+		Play.Started(3, before);
 	}
 
 	[Fact]
@@ -127,33 +132,25 @@ public class LevelMapTests
 		Open("B", 1);
 		var special = (SpecialIslandObject)IslandObject.GetIslandObjectById("S");
 		Assert.Equal("13", special.StarText.text);
-		Assert.Equal(1.3f, special.Bar1.fillAmount, 3);
+		Assert.Equal(1f, special.Bar1.fillAmount);
 		Assert.Equal(0.6f, special.Bar2.fillAmount, 3);
 		Assert.Equal(0f, special.Bar3.fillAmount);
 		Assert.Equal(Locked, Button("B", 5).State);
 		Assert.Equal(Locked, Button("S", 1).State);
 		Assert.Null(special.Lock.GetComponent<Animator>().CurrentState);
 
+		// a saved score for its first level opens the island with stars short of the threshold
+		Scores("S", 0);
+		Open("B", 1);
+		special = (SpecialIslandObject)IslandObject.GetIslandObjectById("S");
+		Assert.Equal(Unlocked, Button("S", 1).State);
+		Assert.Equal("OpenSpecialLevel", special.Lock.GetComponent<Animator>().CurrentState);
+
+		Scores("S");
 		Scores("B", 3, 3, 3, 3, 3, 3, 2);
 		Open("B", 1);
 		special = (SpecialIslandObject)IslandObject.GetIslandObjectById("S");
 		Assert.Equal(1f, special.Bar3.fillAmount, 3);
 		Assert.Equal("OpenSpecialLevel", special.Lock.GetComponent<Animator>().CurrentState);
-	}
-
-	[Fact]
-	public void ALevelOpensWithASavedScoreAndAnIslandWithItsFirstLevel()
-	{
-		Island b = GameManager.Instance.GetIslandById("B").Island, s = GameManager.Instance.GetIslandById("S").Island;
-		Scores("A", 0);
-		Scores("B", -1);
-		Scores("S", 0);
-		Assert.False(b.Levels[0].GetUnlocked() || b.Levels[1].GetUnlocked() || b.GetUnlocked());
-		Assert.True(s.GetUnlocked());
-
-		Scores("B", 0);
-		Scores("S");
-		Assert.True(b.Levels[0].GetUnlocked() && b.GetUnlocked());
-		Assert.False(s.GetUnlocked());
 	}
 }

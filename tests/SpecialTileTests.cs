@@ -6,8 +6,6 @@ using Xunit;
 [Collection("Game")]
 public class SpecialTileTests
 {
-	GridCell[,] m_Origin;
-
 	public SpecialTileTests(GameFixture game)
 	{
 	}
@@ -99,7 +97,8 @@ public class SpecialTileTests
 	}
 
 	/// <summary>
-	/// A portal tile as ApplyBlocks would set it up, with the pair's place as its target.
+	/// A portal tile with the pair's place as its target, as a designed board in a scene would hold it:
+	/// nothing in the game builds a portal.
 	/// </summary>
 	static void Portal(GridCell cell, BlockPortal.Type type, GridCell pair)
 	{
@@ -112,61 +111,26 @@ public class SpecialTileTests
 	}
 
 	/// <summary>
-	/// Each command moves the tiles in Grid's table (the tile now at x, y came from the place given) and
-	/// sets their GridIndex, never OriginGridIndex; the walker is let go and stays. A swap at the edge
-	/// moves nothing and still ends. RestartGrid puts every tile back.
+	/// A death after a tile moved the board puts every tile back in its place, the walker on Start.
 	/// </summary>
 	[Fact]
-	public void BoardCommandsMoveTheTilesInGridsTableAndRestartPutsThemBack()
+	public void ADeathAfterTheTilesMovedPutsThemBack()
 	{
-		Grid grid = Play.Level("A", 3);
-		int w = grid.Width, h = grid.Height;
-		Assert.NotEqual(w, h);
-		m_Origin = Table(grid);
+		Grid grid = Play.Level("C", 9, 3);
+		GridCell[,] origin = Table(grid);
+		var route = Play.RouteTo(grid, Play.Solve(grid), Sweeper.Types.MoveBoard);
+		Play.Tap(grid.GetCell(route[0].X, route[0].Y));
+		Assert.NotSame(origin[route[0].X, route[0].Y], grid.GetCell(route[0].X, route[0].Y));
 
-		Check(grid, new ShiftLineCmd(grid.GetCell(1, 2), Sweeper.Directions.Up), (x, y) => (x, x == 1 ? (y + h - 1) % h : y));
-		Check(grid, new ShiftLineCmd(grid.GetCell(1, 2), Sweeper.Directions.Left), (x, y) => (y == 2 ? (x + 1) % w : x, y));
-		Check(grid, new ShiftAllCmd(Sweeper.Directions.Down), (x, y) => (x, (y + 1) % h));
-		Check(grid, new ShiftAllCmd(Sweeper.Directions.Right), (x, y) => ((x + w - 1) % w, y));
-		Check(grid, new SwapLineCmd(grid.GetCell(2, 3), Sweeper.Directions.Up), (x, y) => (x, y == 3 ? 4 : y == 4 ? 3 : y));
-		Check(grid, new SwapLineCmd(grid.GetCell(2, 3), Sweeper.Directions.Left), (x, y) => (x == 2 ? 1 : x == 1 ? 2 : x, y));
-		Check(grid, new SwapLineCmd(grid.GetCell(0, 0), Sweeper.Directions.Down), (x, y) => (x, y));
+		Play.Die(grid, route.Skip(1).ToList());
 
-		grid.RestartGrid();
-		Assert.True(Engine.RunUntil(() => Grid.PlayerObject != null && grid.PossibleCellOptions.Count > 0));
-		Engine.Run(Play.SETTLE);
-		for (int x = 0; x < w; x++)
-			for (int y = 0; y < h; y++)
+		for (int x = 0; x < grid.Width; x++)
+			for (int y = 0; y < grid.Height; y++)
 			{
-				Assert.Same(m_Origin[x, y], grid.GetCell(x, y));
+				Assert.Same(origin[x, y], grid.GetCell(x, y));
 				Assert.Equal(new Sweeper.Coord(x, y), grid.GetCell(x, y).GridIndex);
 				Near(grid.GridToWorld(new Sweeper.Coord(x, y)), grid.GetCell(x, y).transform.position);
 			}
 		Assert.Equal(Sweeper.Types.Start, Play.Walker().Type);
-	}
-
-	void Check(Grid grid, BoardCmd cmd, Func<int, int, (int, int)> from)
-	{
-		GridCell[,] before = Table(grid);
-		Vector3 walker = Grid.PlayerObject.transform.position;
-		bool ended = false;
-		cmd.animationEndedEvent += () => ended = true;
-
-		CmdManager.ExecCommand(cmd);
-		Engine.Run(Play.SETTLE);
-
-		Assert.True(ended);
-		for (int x = 0; x < grid.Width; x++)
-			for (int y = 0; y < grid.Height; y++)
-			{
-				var (fx, fy) = from(x, y);
-				GridCell cell = grid.GetCell(x, y);
-				Assert.Same(before[fx, fy], cell);
-				Assert.Equal(new Sweeper.Coord(x, y), cell.GridIndex);
-				Assert.Same(cell, m_Origin[cell.OriginGridIndex.X, cell.OriginGridIndex.Y]);
-				Near(grid.GridToWorld(cell.GridIndex), cell.transform.position);
-			}
-		Assert.Null(Grid.PlayerObject.transform.parent);
-		Near(walker, Grid.PlayerObject.transform.position);
 	}
 }

@@ -10,9 +10,6 @@ public class TutorialTests
 {
 	public TutorialTests(GameFixture game)
 	{
-		// a window left open would stay over the next level
-		if (TutorialDynamic.Instance)
-			UnityEngine.Object.Destroy(TutorialDynamic.Instance.gameObject);
 	}
 
 	static SceneLevel Scene => (SceneLevel)MonoBehaviourSingleton<GameScene>.Instance;

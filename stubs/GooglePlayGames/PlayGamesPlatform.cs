@@ -1,6 +1,7 @@
 // Stands in for the Google Play Games plugin's PlayGamesPlatform: the social platform that signs a
 // local player in (the answer comes on a later frame, as the service's does), keeps achievement
-// progress in a file under Application.persistentDataPath and hands out the saved-game client.
+// progress in a file under Application.persistentDataPath, lists it in the log for the achievements
+// screen and hands out the saved-game client.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -30,19 +31,8 @@ namespace GooglePlayGames
         // Keeps the highest progress reported for each id, one "id<TAB>progress" line each.
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
-            string folder = Path.Combine(Application.persistentDataPath, "PlayGames");
-            string path = Path.Combine(folder, "Achievements.txt");
-            Directory.CreateDirectory(folder);
-
-            Dictionary<string, double> kept = new Dictionary<string, double>();
-            if (File.Exists(path))
-            {
-                foreach (string line in File.ReadAllLines(path))
-                {
-                    string[] parts = line.Split('\t');
-                    kept[parts[0]] = double.Parse(parts[1], CultureInfo.InvariantCulture);
-                }
-            }
+            Directory.CreateDirectory(Path.GetDirectoryName(KeptPath));
+            Dictionary<string, double> kept = Kept();
 
             double old;
             if (!kept.TryGetValue(achievementID, out old) || progress > old)
@@ -53,15 +43,38 @@ namespace GooglePlayGames
                 {
                     lines.Add(each.Key + "\t" + each.Value.ToString("R", CultureInfo.InvariantCulture));
                 }
-                File.WriteAllLines(path, lines);
+                File.WriteAllLines(KeptPath, lines);
             }
 
             callback(true);
         }
 
-        // There is no achievements screen here.
+        // The achievements screen: each achievement kept on this machine with its progress, in the log.
         public void ShowAchievementsUI()
         {
+            foreach (KeyValuePair<string, double> each in Kept())
+            {
+                Debug.Log("Achievement " + each.Key + ": " + each.Value.ToString(CultureInfo.InvariantCulture) + "%");
+            }
+        }
+
+        private static string KeptPath
+        {
+            get { return Path.Combine(Application.persistentDataPath, "PlayGames", "Achievements.txt"); }
+        }
+
+        private static Dictionary<string, double> Kept()
+        {
+            Dictionary<string, double> kept = new Dictionary<string, double>();
+            if (File.Exists(KeptPath))
+            {
+                foreach (string line in File.ReadAllLines(KeptPath))
+                {
+                    string[] parts = line.Split('\t');
+                    kept[parts[0]] = double.Parse(parts[1], CultureInfo.InvariantCulture);
+                }
+            }
+            return kept;
         }
     }
 

@@ -47,7 +47,10 @@ namespace UnityEngine.UI
 	public class Image : Graphic
 	{
 		public Sprite sprite;
-		public float fillAmount = 1f;
+		float m_FillAmount = 1f;
+
+		// the engine keeps the fill within 0..1
+		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
 
 		public void SetNativeSize() { rectTransform.sizeDelta = sprite != null ? sprite.m_Size * 100f : Vector2.zero; }
 	}

@@ -14,7 +14,7 @@ public sealed class GameFixture
 	public readonly bool MusicPlayingAtStart;
 	public readonly bool SoundEnabledAtStart;
 	public readonly int FirstLevelScoreAtStart;
-	public readonly int SceneAtStart;
+	public readonly float PlaytimeAtStart;
 	public readonly int PayingUserAtStart;
 
 	public GameFixture()
@@ -36,7 +36,7 @@ public sealed class GameFixture
 		SoundEnabledAtStart = SoundEffectsPlayer.Instance.Enabled;
 		Island first = GameManager.Instance.CurrentProgression.Islands[0];
 		FirstLevelScoreAtStart = PlayerPrefs.GetInt(PlayerPrefsKeys.GetLevelScoreKey(first.Id, first.Levels[0].Index), -1);
-		SceneAtStart = SceneManager.GetActiveScene().buildIndex;
+		PlaytimeAtStart = PlayerPrefs.GetFloat(PlayerPrefsKeys.PLAYTIME);
 		PayingUserAtStart = PlayerPrefs.GetInt(PlayerPrefsKeys.IS_PAYING_USER);
 		Engine.Run(2f);
 	}

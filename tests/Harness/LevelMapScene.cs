@@ -213,24 +213,62 @@ static class LevelMapScene
 	public static bool Settled { get { return Current == null || Current.CanPress || EndGameMenu.Instance.Active; } }
 
 	/// <summary>
-	/// Loads the map through the game with that level selected, as after playing it: won (as the grid
-	/// reports a win with three stars) or not.
+	/// Plays the level and leaves it by the pause menu: the map is built again from the saved game,
+	/// with that level selected.
 	/// </summary>
-	public static SceneLevelSelect Open(string island, int level, bool won = false)
+	public static SceneLevelSelect Open(string island, int level)
 	{
-		Engine.RunUntil(() => Settled);
-		GameManager game = GameManager.Instance;
-		game.CurrentIslandId = island;
-		game.CurrentLevelIndex = level;
-		game.WonLastLevel = false;
-		game.ClearAdjacentSpecialIslandUnlockStates();
-		game.ClearNextIslandUnlockStates();
-		if (won)
+		Play.Level(island, level);
+		return ToMap();
+	}
+
+	/// <summary>
+	/// Leaves what is on screen for the map as a player does: a level by its end screen's Exit, or by
+	/// Pause and Exit; the end-game screen by its exit button.
+	/// </summary>
+	public static SceneLevelSelect ToMap()
+	{
+		Engine.RunUntil(() => !Vignette.Instance.Active && Settled);
+		if (Current == null)
 		{
-			game.Won(3);
-			game.UnlockNextLevel();
+			EndLevelMenu end = EndLevelMenu.Instance;
+			// a level that has ended shows its end screen
+			Engine.RunUntil(() => end.AnimDone || !end.Active && !Grid.instance.GameOver);
+			if (!end.AnimDone && MenuPause.Instance.State != MenuPause.States.Paused)
+				Play.Button(UpperBar.Instance, "Pause");
+			Play.Button(end.AnimDone ? end : (Component)MenuPause.Instance, "Exit");
+			return Entered(null);
 		}
-		return Reload();
+		if (EndGameMenu.Instance.Active)
+		{
+			// the exit button's click
+			EndGameMenu.Instance.Bt_Exit();
+			Engine.RunUntil(() => Current.CanPress);
+			Engine.Run(1f);
+		}
+		return Current;
+	}
+
+	/// <summary>
+	/// On the map, swipes along the islands' ways to the level's island and gives its button. A map
+	/// that shows the level locked is built again first, as scores saved since may open it.
+	/// </summary>
+	public static ButtonLevel Show(string island, int level)
+	{
+		ToMap();
+		if (ButtonLevel.GetButton(island, level).State == ButtonLevel.States.Locked)
+		{
+			ButtonLevel selected = ButtonLevel.SelectedButton;
+			Open(selected.IslandObj.GetIslandId(), selected.Level);
+		}
+		Transform camera = CameraMovement.Instance.transform;
+		Vector3 target = IslandObject.GetIslandObjectById(island).transform.position;
+		for (int i = 0; i < 5 && (Vector2)camera.position != (Vector2)target; i++)
+		{
+			Vector3 at = camera.position;
+			Touch(Middle, (at.y > target.y ? Vector3.up : at.x < target.x ? Vector3.left : at.x > target.x ? Vector3.right : Vector3.down) * 700, 30);
+		}
+		return ButtonLevel.GetButton(island, level);
 	}
 
 	/// <summary>

@@ -1,5 +1,5 @@
-// What a player does: loads a level as the level map's Play does, taps and holds tiles, presses
-// buttons; frames are stepped until the game has answered.
+// What a player does: opens a level from the map, taps and holds tiles, presses buttons; frames
+// are stepped until the game has answered.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -13,21 +13,20 @@ static class Play
 	public const float SETTLE = 1f;
 
 	/// <summary>
-	/// Opens the level as the level map does (the curtain closes, then the level scene loads), with the
-	/// random numbers seeded, and waits until the walker stands on Start with its first moves offered.
+	/// Opens the level from the map by its button, with the random numbers seeded at the tap, and waits
+	/// until the walker stands on Start with its first moves offered. A level the saved game holds
+	/// locked is saved as open first, with no stars.
 	/// </summary>
 	public static Grid Level(string islandId, int levelIndex, int seed = 1)
 	{
-		Engine.RunUntil(() => LevelMapScene.Settled);
-		GameManager.Instance.CurrentIslandId = islandId;
-		GameManager.Instance.CurrentLevelIndex = levelIndex;
-		int scene = GameManager.Instance.GetCurrentLevel().IsTutorial ? 3 : 2;
+		string key = PlayerPrefsKeys.GetLevelScoreKey(islandId, levelIndex);
+		if (PlayerPrefs.GetInt(key, -1) < 0)
+			PlayerPrefs.SetInt(key, 0);
+		ButtonLevel button = LevelMapScene.Show(islandId, levelIndex);
+		int scene = GameManager.Instance.GetIslandById(islandId).Island.Levels[levelIndex - 1].IsTutorial ? 3 : 2;
 		Grid before = Grid.instance;
-		Vignette.Instance.Activate(true, () =>
-		{
-			UnityEngine.Random.InitState(seed);
-			GameManager.Instance.LoadAsync(scene);
-		});
+		UnityEngine.Random.InitState(seed);
+		LevelMapScene.Tap(button);
 		return Started(scene, before);
 	}
 
