@@ -8,13 +8,10 @@ namespace Rewired
 
 	public class PlayerHelper
 	{
-		public Player GetPlayer(int playerId) { return new Player(playerId); }
+		public Player GetPlayer(int playerId) { return new Player(); }
 	}
 
 	public class Player
 	{
-		public readonly int id;
-
-		public Player(int id) { this.id = id; }
 	}
 }

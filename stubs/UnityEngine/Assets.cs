@@ -197,13 +197,6 @@ namespace UnityEngine
 			Data.Strings.Remove(key);
 		}
 
-		public static void DeleteAll()
-		{
-			s_StorePath = FilePath;
-			s_Store = new Store();
-			Save();
-		}
-
 		public static void Save()
 		{
 			Directory.CreateDirectory(Application.persistentDataPath);

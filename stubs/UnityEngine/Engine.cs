@@ -33,7 +33,7 @@ namespace UnityEngine
 		/// <summary>
 		/// Forgets every object and scene; the base scene (build index 0) is loaded and active again.
 		/// </summary>
-		public static void Reset()
+		static void Reset()
 		{
 			foreach (GameObject go in s_Objects.ToArray()) Forget(go);
 			s_Objects.Clear();
@@ -398,11 +398,6 @@ namespace UnityEngine
 				op.isDone = true;
 			});
 			return op;
-		}
-
-		internal static GameObject[] Roots(SceneData scene)
-		{
-			return s_Objects.Where(go => !go.m_Destroyed && go.m_Scene == scene && go.transform.parent == null).ToArray();
 		}
 
 		#endregion

@@ -196,8 +196,6 @@ namespace UnityEngine
 	public class Behaviour : Component
 	{
 		public bool enabled = true;
-
-		public bool isActiveAndEnabled { get { return enabled && gameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -205,8 +203,6 @@ namespace UnityEngine
 		internal bool m_Awoken, m_Started;
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_Stopped = true; }
 
 		public void StopAllCoroutines() { Engine.StopCoroutines(this); }
 

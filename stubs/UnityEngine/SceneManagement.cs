@@ -23,8 +23,6 @@ namespace UnityEngine.SceneManagement
 		public int buildIndex { get { return m_Data.BuildIndex; } }
 
 		public bool isLoaded { get { return m_Data != null && m_Data.IsLoaded; } }
-
-		public GameObject[] GetRootGameObjects() { return Engine.Roots(m_Data); }
 	}
 
 	public static class SceneManager

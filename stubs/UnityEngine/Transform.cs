@@ -24,13 +24,9 @@ namespace UnityEngine
 
 		public Vector3 lossyScale { get { return m_Parent == null ? m_LocalScale : Vector3.Scale(m_Parent.lossyScale, m_LocalScale); } }
 
-		public Quaternion rotation { get { return Quaternion.identity; } set { } }
-
 		public Transform parent { get { return m_Parent; } set { SetParent(value); } }
 
 		public Transform root { get { return m_Parent == null ? this : m_Parent.root; } }
-
-		public int childCount { get { return m_Children.Count; } }
 
 		public Transform GetChild(int index) { return m_Children[index]; }
 
