@@ -211,16 +211,7 @@ public class GridGeneration : MonoBehaviour
 						break;
 
 					case Sweeper.Types.MoveBoard:
-						if (Sweeper.IsVertical(direction))
-						{
-							for (int i = 0; i < Width; i++)
-								Sweeper.ShiftArray(after, direction, new Sweeper.Coord(i, 0));
-						}
-						else
-						{
-							for (int j = 0; j < Height; j++)
-								Sweeper.ShiftArray(after, direction, new Sweeper.Coord(0, j));
-						}
+						ShiftAllCmd.ShiftAll(after, direction);
 						break;
 
 					case Sweeper.Types.Swap:
@@ -231,22 +222,7 @@ public class GridGeneration : MonoBehaviour
 							continue;
 
 						// rows trade places for Up/Down, columns for Left/Right
-						if (Sweeper.IsVertical(direction))
-						{
-							for (int i = 0; i < Width; i++)
-							{
-								after[i, y] = places[i, oy];
-								after[i, oy] = places[i, y];
-							}
-						}
-						else
-						{
-							for (int j = 0; j < Height; j++)
-							{
-								after[x, j] = places[ox, j];
-								after[ox, j] = places[x, j];
-							}
-						}
+						SwapLineCmd.SwapLines(after, new Sweeper.Coord(x, y), direction);
 						break;
 				}
 

@@ -2,19 +2,11 @@
 /// Moves the cell's column (Up, Down) or row (Left, Right) one place, the tile pushed off the edge
 /// coming back at the other end.
 /// </summary>
-public class ShiftLineCmd : BoardCmd
-{
-	private GridCell m_Cell;
-	private Sweeper.Directions m_Direction;
+public class ShiftLineCmd : BoardCmd {
+    public ShiftLineCmd(GridCell cell, Sweeper.Directions direction) : base(cell, direction) { }
 
-	public ShiftLineCmd(GridCell cell, Sweeper.Directions direction)
-	{
-		m_Cell = cell;
-		m_Direction = direction;
-	}
-
-	protected override void Move(GridCell[,] cells)
-	{
-		Sweeper.ShiftArray(cells, m_Direction, m_Cell.GridIndex);
-	}
+    protected override void Move(GridCell[,] cells)
+    {
+        Sweeper.ShiftArray(cells, m_Direction, m_Cell.GridIndex);
+    }
 }

@@ -2,52 +2,33 @@
 /// Exchanges the cell's row with the next row up or down, or its column with the next column left or
 /// right. At the edge of the board there is no next line and nothing moves.
 /// </summary>
-public class SwapLineCmd : BoardCmd
-{
-	private GridCell m_Cell;
-	private Sweeper.Directions m_Direction;
+public class SwapLineCmd : BoardCmd {
+    public SwapLineCmd(GridCell cell, Sweeper.Directions direction) : base(cell, direction) { }
 
-	public SwapLineCmd(GridCell cell, Sweeper.Directions direction)
-	{
-		m_Cell = cell;
-		m_Direction = direction;
-	}
+    protected override void Move(GridCell[,] cells)
+    {
+        SwapLines(cells, m_Cell.GridIndex, m_Direction);
+    }
 
-	protected override void Move(GridCell[,] cells)
-	{
-		int width = cells.GetLength(0), height = cells.GetLength(1);
-		int x = m_Cell.GridIndex.X, y = m_Cell.GridIndex.Y;
+    /// <summary>
+    /// The same move on any table; GridGeneration makes it on its table of tile places.
+    /// </summary>
+    public static void SwapLines<T>(T[,] table, Sweeper.Coord cell, Sweeper.Directions direction)
+    {
+        int dx = direction == Sweeper.Directions.Right ? 1 : direction == Sweeper.Directions.Left ? -1 : 0;
+        int dy = direction == Sweeper.Directions.Up ? 1 : direction == Sweeper.Directions.Down ? -1 : 0;
+        int width = table.GetLength(0), height = table.GetLength(1);
 
-		switch (m_Direction)
-		{
-			case Sweeper.Directions.Up: SwapRows(cells, y, y + 1, width, height); break;
-			case Sweeper.Directions.Down: SwapRows(cells, y, y - 1, width, height); break;
-			case Sweeper.Directions.Left: SwapColumns(cells, x, x - 1, width, height); break;
-			case Sweeper.Directions.Right: SwapColumns(cells, x, x + 1, width, height); break;
-		}
-	}
+        if (cell.X + dx < 0 || cell.X + dx >= width || cell.Y + dy < 0 || cell.Y + dy >= height)
+            return;
 
-	static void SwapRows(GridCell[,] cells, int a, int b, int width, int height)
-	{
-		if (b < 0 || b >= height) return;
-
-		for (int x = 0; x < width; x++)
-		{
-			GridCell tmp = cells[x, a];
-			cells[x, a] = cells[x, b];
-			cells[x, b] = tmp;
-		}
-	}
-
-	static void SwapColumns(GridCell[,] cells, int a, int b, int width, int height)
-	{
-		if (b < 0 || b >= width) return;
-
-		for (int y = 0; y < height; y++)
-		{
-			GridCell tmp = cells[a, y];
-			cells[a, y] = cells[b, y];
-			cells[b, y] = tmp;
-		}
-	}
+        // a row is walked along x, a column along y
+        for (int i = 0; i < (dy != 0 ? width : height); i++)
+        {
+            int x = dy != 0 ? i : cell.X, y = dy != 0 ? cell.Y : i;
+            T tmp = table[x, y];
+            table[x, y] = table[x + dx, y + dy];
+            table[x + dx, y + dy] = tmp;
+        }
+    }
 }
