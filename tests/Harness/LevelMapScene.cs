@@ -298,8 +298,7 @@ static class LevelMapScene
 	public static SceneLevelSelect Win(string island, int level)
 	{
 		Play.Win(island, level);
-		Play.Button(EndLevelMenu.Instance, "Exit");
-		return Entered(null);
+		return ToMap();
 	}
 
 	public static Vector3 Middle { get { return new Vector3(Screen.width / 2, Screen.height / 2); } }
