@@ -225,8 +225,8 @@ public class AndroidCloudSaver : MonoBehaviour
         Regex regex = new Regex("\\[\\S+\\]");
         MatchCollection matches = regex.Matches(savedData);
 
-        // An empty or unreadable blob leaves local prefs untouched; a blob with fewer values than
-        // expected throws partway through.
+        // An empty or unreadable blob leaves local prefs untouched; a blob saved before levels were
+        // added restores the scores it holds, and the added levels keep their local ones.
         if (matches.Count <= 0)
         {
             return;
@@ -253,7 +253,7 @@ public class AndroidCloudSaver : MonoBehaviour
         {
             Level[] tileList = islandList[i].Levels;
 
-            for (int j = 0; j < tileList.Length; j++)
+            for (int j = 0; j < tileList.Length && iter < matches.Count; j++)
             {
                 string levelScoreKeyString = PlayerPrefsKeys.GetLevelScoreKey(islandList[i].Id, tileList[j].Index);
                 int localSavedLevelScorePlayerPrefs = PlayerPrefsWrapper.GetInt(levelScoreKeyString, -1);
@@ -330,11 +330,10 @@ public class AndroidCloudSaver : MonoBehaviour
             {
                 Debug.Log("[SWEEPER] INSIDE SAVING ROUTINE:::");
 
-                // CaptureScreenshot's return value is not stored, so mScreenImage stays null and
-                // the commit goes without a cover image.
+                // The screenshot is taken once and kept as the cover image of every later save.
                 if (this.mScreenImage == null)
                 {
-                    this.CaptureScreenshot();
+                    this.mScreenImage = this.CaptureScreenshot();
                 }
 
                 // Prefs are serialized at commit time, after the open completes, so they reflect

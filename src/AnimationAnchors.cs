@@ -297,9 +297,11 @@ public class AnimationAnchors : MonoBehaviour
         this.m_CharAnimation.BodyAnimator.SetTrigger("ReleaseStuck");
         if(newReleaseHandlers != null)
         {
-            newReleaseHandlers();
-            // Cleared after invoking, which makes this a one-shot event.
+            // Cleared before invoking, which makes this a one-shot event that a handler may join
+            // again for the next release.
+            Action handlers = newReleaseHandlers;
             newReleaseHandlers = null;
+            handlers();
         }
     }
 

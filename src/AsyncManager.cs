@@ -32,12 +32,23 @@ public static class AsyncManager
 		new Dictionary<IEnumerator, Pair> ();
 
 		/**
-	 * Structure that holds the Coroutine and its Running flag.
+	 * Structure that holds the Coroutine, its Running flag and the behaviour it runs on.
 	 */
 		class Pair
 		{
 				public Coroutine Routine;
 				public bool Running;
+				public MonoBehaviour Host;
+		}
+
+		/**
+	 * Removes the entries of coroutines that the engine ended because their host was
+	 * destroyed or its object deactivated; Start never gets to remove those.
+	 */
+		static void RemoveEnded ()
+		{
+				sExecuting.Where (r => r.Value.Routine != null && (r.Value.Host == null || !r.Value.Host.gameObject.activeInHierarchy))
+					.Select (r => r.Key).ForEach (key => sExecuting.Remove (key));
 		}
 
 		/**
@@ -93,13 +104,17 @@ public static class AsyncManager
 	 */
 		static Coroutine Invoke (MonoBehaviour behaviour, IEnumerator coroutine)
 		{
+				RemoveEnded ();
 				// StartCoroutine runs Start up to its first yield before returning, so the pair
 				// already exists when it is looked up. A coroutine that finishes without yielding
 				// has already removed its entry, and no handle is stored.
-				var newRoutine = (behaviour ?? Surrogate).StartCoroutine (Start (coroutine));
+				behaviour = behaviour ?? Surrogate;
+				var newRoutine = behaviour.StartCoroutine (Start (coroutine));
 				Pair pair;
-				if (sExecuting.TryGetValue (coroutine, out pair))
+				if (sExecuting.TryGetValue (coroutine, out pair)) {
 						pair.Routine = newRoutine;
+						pair.Host = behaviour;
+				}
 				return newRoutine;
 		}
 
@@ -300,8 +315,9 @@ public static class AsyncManager
 						throw new ArgumentNullException ("routine");
 
 				try {
-					// Entries are matched by their Coroutine handle.
-					var pairToStop = sExecuting.Where (r => r.Value.Routine.Equals (routine));
+					// Entries are matched by their Coroutine handle; one still in its first step has
+					// none yet.
+					var pairToStop = sExecuting.Where (r => routine.Equals (r.Value.Routine));
 
 					// A routine that is unknown or already finished is ignored rather than
 					// rejected.
@@ -328,7 +344,8 @@ public static class AsyncManager
 						throw new ArgumentNullException ("routine");
 
 				// True from the first step until Start removes the entry, including the step after
-				// Stop is called.
-				return sExecuting.Any (r => r.Value.Routine.Equals (routine));
+				// Stop is called, and false once the host is destroyed or deactivated.
+				RemoveEnded ();
+				return sExecuting.Any (r => routine.Equals (r.Value.Routine));
 		}
 }

@@ -32,7 +32,9 @@ public abstract class Block : MonoBehaviour
 	/// <param name="animate">If set to <c>true</c> do an animated block fade in.</param>
 	public virtual void Show(bool animate)
 	{
-		// Activated first so the fade-in is visible from its first frame.
+		// A pending hide fade is cancelled so its end cannot deactivate the base again. Activated
+		// first so the fade-in is visible from its first frame.
+		LeanTween.cancel(Base.gameObject);
 		Base.gameObject.SetActive(true);
 
 		if (animate) {

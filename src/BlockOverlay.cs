@@ -9,6 +9,7 @@ using MEC;
 public class BlockOverlay : MonoBehaviour, PoolElement {
 
 	private SpriteRenderer ThisRenderer;
+	private CoroutineHandle m_TurnOff;
 
 	public event EventHandler<PoolManager.PoolElementActionFinishedEventArgs> PoolElementActionFinished;
 
@@ -21,7 +22,9 @@ public class BlockOverlay : MonoBehaviour, PoolElement {
 
 	public void TurnOn()
 	{
-		// Cancels any running fade-out so it cannot disable the renderer after turning back on.
+		// Cancels any pending or running fade-out so it cannot disable the renderer after turning
+		// back on.
+		Timing.KillCoroutines(m_TurnOff);
 		LeanTween.cancel(gameObject);
 		ThisRenderer.enabled = true;
 		LeanTween.color(gameObject, Color.white, 0.4f).setLoopPingPong();
@@ -30,7 +33,7 @@ public class BlockOverlay : MonoBehaviour, PoolElement {
 	[ContextMenu("turn off")]
 	public void TurnOff(bool returnToPool)
 	{
-		Timing.RunCoroutine(_TurnOff(returnToPool).CancelWith(gameObject));
+		m_TurnOff = Timing.RunCoroutine(_TurnOff(returnToPool).CancelWith(gameObject));
 	}
 
 	private IEnumerator<float> _TurnOff(bool returnToPool)

@@ -178,9 +178,12 @@ public class EndLevelMenu : MonoBehaviourSingleton<EndLevelMenu>
 	private int starStartI, starStopI;
 	private void PlayStarSound(bool start)
     {
-		if (!start)
+		if (start)
 		{
 			SoundEffectsPlayer.Instance.Play("sfx-endscreen-star" + ++starStartI + "-start");
+		}
+		else
+		{
 			SoundEffectsPlayer.Instance.Play("sfx-endscreen-star" + ++starStopI + "-stop");
 		}
     }

@@ -59,9 +59,9 @@ public class FlagMode : MonoBehaviourSingletonPersistent <FlagMode>
         int r = 1;
         Sweeper.Coord start = Grid.instance.GetPlayer().CurrentCell.GridIndex.Clone();
         GridCell cell = null;
-        // There is no upper bound on r, so this loop only ends if some cell is free and not
-        // special; on a board with none it never ends.
-        while (!found)
+        // Rings stop once they lie wholly off the board; with no free cell that is not special
+        // the ghost stays on the player's cell.
+        while (!found && r < Mathf.Max(Grid.instance.Width, Grid.instance.Height))
         {
             // Each ring is walked in five sides; with r = 1 from (5,5) the first cells tried are
             // (5,6) and (6,6).
@@ -120,7 +120,7 @@ public class FlagMode : MonoBehaviourSingletonPersistent <FlagMode>
 
 
         // Cloned so that later moves of the ghost do not change the cell's own index.
-        Coord = cell.GridIndex.Clone();
+        Coord = found ? cell.GridIndex.Clone() : start;
 
         FadeFlagGhost(true);
 

@@ -145,22 +145,25 @@ public class MusicPlayer : MonoBehaviour
 		private IEnumerator InternalFadeOutFadeIn (string newMusicID, bool loop, float outTimer, float inTimer)
 		{
 				// The outgoing source gets this level back after it stops, so a later replay does
-				// not start silent.
-				float startLevel = mAudioSources [mCurrentlyPlayingMusicID].volume;
+				// not start silent. With no music current, as before the first track or after Stop,
+				// there is nothing to fade out.
+				float startLevel = mCurrentlyPlayingMusicID != null ? mAudioSources [mCurrentlyPlayingMusicID].volume : 0.0f;
 				float endLevel = 0.0f;
 				float i = 0.0f;
 				// step is fade progress per second. For example, outTimer 0.5 gives step 2, so i
 				// passes 1 after about 0.5 s of frame time.
 				float step = 1.0f / outTimer;
 
-				while (i <= 1.0f) {
+				while (mCurrentlyPlayingMusicID != null && i <= 1.0f) {
 						i += step * Time.deltaTime;
 						mAudioSources [mCurrentlyPlayingMusicID].volume = Mathf.Lerp (startLevel, endLevel, i);
 						yield return null;
 				}
 
-				mAudioSources [mCurrentlyPlayingMusicID].Stop ();
-				mAudioSources [mCurrentlyPlayingMusicID].volume = startLevel;
+				if (mCurrentlyPlayingMusicID != null) {
+						mAudioSources [mCurrentlyPlayingMusicID].Stop ();
+						mAudioSources [mCurrentlyPlayingMusicID].volume = startLevel;
+				}
 				
 				SetNewMusic (newMusicID);
 				mAudioSources [mCurrentlyPlayingMusicID].loop = loop;

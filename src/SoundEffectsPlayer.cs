@@ -228,8 +228,8 @@ public class SoundEffectsPlayer : MonoBehaviour
 
 				RunAssertions (key);
 
-				// Only source 0 is stopped, so the extra sources of limited sounds keep playing.
-				mAudioSources [key] [0].Stop ();
+				// Every source is stopped, the extra ones of limited sounds too.
+				mAudioSources [key].ForEach (source => source.Stop ());
 		}
 
 		private void StopAll ()

@@ -44,6 +44,10 @@ public abstract class SpecialBlock : Block {
         // faded-out arrow is deactivated once its fade finishes.
         GameObject under = BotArrow.gameObject;
         GameObject over = TopArrow.gameObject;
+        // A fade still running from the last toggle is cancelled so its end cannot deactivate the
+        // arrow shown now.
+        LeanTween.cancel(under);
+        LeanTween.cancel(over);
 
         if (side == SymbolSides.Under) {
             under.SetActive(true);

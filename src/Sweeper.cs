@@ -246,7 +246,8 @@ public class Sweeper
 
 	public static float ease_inout_quad(float currentTime, float initialValue, float changeInValue, float duration)
 	{
-		return (-Mathf.Pow(2f * currentTime / duration - 1f, 2) + changeInValue + initialValue);
+		if ((currentTime/=duration/2f) < 1f) return changeInValue/2f*currentTime*currentTime + initialValue;
+		return -changeInValue/2f * ((--currentTime)*(currentTime-2f) - 1f) + initialValue;
 	}
 
 }

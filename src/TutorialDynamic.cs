@@ -491,6 +491,12 @@ public class TutorialDynamic : MonoBehaviourSingletonPersistent<TutorialDynamic>
 	private GameObject finger;
 
 	private IEnumerator<float> _FlagFinger(bool first, bool final, int x, int y, Action nextCallback) {
+		bool flagOn = false;
+		// The finger coroutine polls this local each frame and cannot move on until the flag is
+		// placed on exactly this cell; it listens from the start, as the cell takes a flag while
+		// the finger still moves.
+		Grid.instance.GetCell(x, y).OneTimeEvt_FlagOn += () => flagOn = true;
+
 		if (first) {
 			// The finger starts 20 units below the cell and, on the first call only, rises by
 			// those 20 to end 0.4 above it and one unit toward the camera.
@@ -512,11 +518,6 @@ public class TutorialDynamic : MonoBehaviourSingletonPersistent<TutorialDynamic>
 		if (first) {
 			finger.GetComponentInChildren<Animator>().SetTrigger("Hold");
 		}
-
-		bool flagOn = false;
-		// The finger coroutine polls this local each frame and cannot move on until the flag is
-		// placed on exactly this cell.
-		Grid.instance.GetCell(x, y).OneTimeEvt_FlagOn += () => flagOn = true;
 
 		// While waiting, clicks of the player show the popup; unsubscribing afterwards stops it
 		// for later clicks.

@@ -21,8 +21,10 @@ public class VignetteAnimation : MonoBehaviour {
     /// </summary>
     public void CallEvent() {
         if (Evt != null) {
-            Evt();
+            // Cleared before it runs, so an event that the action sets stays for the next call.
+            Action evt = Evt;
             Evt = null;
+            evt();
         }
     }
     public void PlaySfx(string sfxId) { 

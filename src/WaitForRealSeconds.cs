@@ -12,11 +12,13 @@ public class WaitForRealSeconds : IYieldInstruction
 		public WaitForRealSeconds (float seconds)
 		{
 				// The timer fires on a thread-pool thread, independent of Time.timeScale.
-				// AsyncManager polls IsFinished once per frame.
+				// AsyncManager polls IsFinished once per frame. It is started only once mTimer is
+				// assigned, as a short wait can fire before the constructor returns.
 				mTimer = new Timer ((state) => {
 						IsFinished = true;
 						mTimer.Dispose ();
-				}, null, (int)(seconds * 1000), Timeout.Infinite);
+				}, null, Timeout.Infinite, Timeout.Infinite);
+				mTimer.Change ((int)(seconds * 1000), Timeout.Infinite);
 		}
 
 		public void Cancel ()

@@ -37,20 +37,16 @@ public static class GameTexts
             }
             catch
             {
-                // Any exception from the switch is swallowed here, so callers never see a failure.
+                // Any exception from the switch is swallowed here, so callers never see a failure,
+                // and listeners are not told of a change that did not happen.
                 return;
             }
-            finally
+
+            if (LanguageChanged != null)
             {
-                // Runs even when the switch threw, because the return in the catch block still
-                // passes through finally; listeners then receive the requested code although the
-                // switch failed.
-                if (LanguageChanged != null)
-                {
-                    // Listeners are called synchronously in subscription order, after the current
-                    // language has been updated.
-                    LanguageChanged(langCode);
-                }
+                // Listeners are called synchronously in subscription order, after the current
+                // language has been updated.
+                LanguageChanged(langCode);
             }
         }
     }

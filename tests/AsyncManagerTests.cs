@@ -36,7 +36,12 @@ public class AsyncManagerTests
 		Assert.True(routine.IsExecuting());
 		Engine.Step();
 		Assert.False(routine.IsExecuting());
+
+		// the engine ends it with its host
+		routine = host.Execute(() => Steps(int.MaxValue));
 		UnityEngine.Object.Destroy(host.gameObject);
+		Engine.Step();
+		Assert.False(routine.IsExecuting());
 	}
 
 	/// <summary>
@@ -85,8 +90,20 @@ public class AsyncManagerTests
 		Assert.False(real.IsExecuting());
 		Assert.Equal(2, m_Steps);
 
+		// a coroutine stops another in its first step, before its own handle is kept
+		endless = NoHost.Execute(() => Steps(int.MaxValue));
+		NoHost.Execute(() => StopAtOnce(endless));
+		Engine.Step();
+		Assert.False(endless.IsExecuting());
+
 		Assert.Throws<ArgumentOutOfRangeException>(() => NoHost.ExecuteAction(-1, () => { }));
 		Assert.Throws<ArgumentNullException>(() => NoHost.Execute((Func<IEnumerator>)null));
+	}
+
+	IEnumerator StopAtOnce(Coroutine other)
+	{
+		other.Stop();
+		yield return null;
 	}
 
 	IEnumerator RealWait(float seconds)

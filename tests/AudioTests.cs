@@ -175,6 +175,12 @@ public class AudioTests
 		music.Stop();
 		Engine.Run(2f);
 		Assert.False(first.isPlaying || second.isPlaying);
+
+		// with no track playing after Stop, a fade only raises the new one
+		music.FadeOutFadeIn("BGM-fade-check");
+		Engine.Run(1.5f);
+		Assert.True(second.isPlaying);
+		Assert.Equal(1f, second.volume);
 		Object.Destroy(music.gameObject);
 	}
 

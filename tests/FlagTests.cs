@@ -106,6 +106,12 @@ public class FlagTests
 		Engine.Run(Play.SETTLE);
 		Assert.False(mode.Active);
 		Assert.All(grid.ActiveCellOverlays, o => Assert.True(o.GetComponent<SpriteRenderer>().enabled));
+
+		// on and off again within one frame
+		mode.Toggle();
+		mode.Toggle();
+		Engine.Run(Play.SETTLE);
+		Assert.All(grid.ActiveCellOverlays, o => Assert.True(o.GetComponent<SpriteRenderer>().enabled));
 	}
 
 	static bool Free(Grid grid, Sweeper.Coord at)

@@ -72,6 +72,14 @@ public class PlayingTests
 		Assert.DoesNotContain(red, grid.PossibleCellOptions);
 		foreach (GridCell cell in grid.GetAllCellsOfType(Sweeper.Types.Blue).Concat(grid.GetAllCellsOfType(Sweeper.Types.Red)))
 			Assert.True(cell == red || cell.IsCovered && !cell.PlayerPassed);
+
+		// a tile that fades out and at once in again stays shown
+		GridCell blue = grid.GetAllCellsOfType(Sweeper.Types.Blue)[0];
+		blue.Show(false);
+		blue.Hide(true);
+		blue.Show(true);
+		Engine.Run(Play.SETTLE);
+		Assert.True(blue.GetComponentInChildren<Block>(true).Base.gameObject.activeSelf);
 	}
 
 	[Fact]

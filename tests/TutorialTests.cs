@@ -172,14 +172,15 @@ public class TutorialTests
 		Assert.Equal(Sweeper.Types.Start, Play.Walker().Type);
 		Assert.False(grid.GetCell(1, 1).IsFlagged);
 
-		Press();
+		// the pointed tile is held at once, while the finger still rises to it
+		Window.TutorialMessageObj.GetComponentInChildren<Button>().onClick.Invoke();
 		Assert.Equal(GameTexts.Tutorial.FLAG_2, Hint);
 		Assert.False(Window.TutorialMessageObj.GetComponentInChildren<Button>(true).gameObject.activeSelf);
-		Play.Hold(grid.GetCell(1, 0));
-		Assert.False(grid.GetCell(1, 0).IsFlagged);
 		Play.Hold(grid.GetCell(1, 1));
 		Assert.True(grid.GetCell(1, 1).IsFlagged);
 		Assert.Equal(GameTexts.Tutorial.FLAG_3, Hint);
+		Play.Hold(grid.GetCell(2, 1));
+		Assert.False(grid.GetCell(2, 1).IsFlagged);
 		Play.Hold(grid.GetCell(1, 0));
 		Assert.True(grid.GetCell(1, 0).IsFlagged);
 		Assert.Equal(GameTexts.Tutorial.FLAG_4, Hint);
@@ -204,7 +205,21 @@ public class TutorialTests
 		CloseAndRestart(grid);
 		Assert.Contains("Shrink", count.GetComponent<Animator>().Triggers);
 
-		PlayStep(grid);
+		// every red tile died on and every blue one walked: flag mode finds no free tile, and its
+		// ghost stays on the walker
+		while (Die(grid) is bool window)
+			if (window)
+				CloseAndRestart(grid);
+		for (int y = 0; y < 3; y++)
+			Play.Tap(grid.GetCell(1, y));
+		var enter = new System.Threading.Thread(FlagMode.Instance.Toggle) { IsBackground = true };
+		enter.Start();
+		Assert.True(enter.Join(5000));
+		Assert.True(FlagMode.Instance.Coord == Play.Walker().GridIndex);
+		FlagMode.Instance.Toggle();
+
+		Play.Tap(grid.GetCell(2, 2));
+		Engine.Run(6f);
 		AssertEndMenu(grid);
 	}
 
