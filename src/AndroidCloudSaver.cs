@@ -192,11 +192,11 @@ public class AndroidCloudSaver : MonoBehaviour
         for (int i = 0; i < islandList.Length; i++)
         {
             Island island = islandList[i];
-            Level[] tileList = island.Levels;
+            Level[] levelList = island.Levels;
 
-            for (int j = 0; j < tileList.Length; j++)
+            for (int j = 0; j < levelList.Length; j++)
             {
-                Level level = tileList[j];
+                Level level = levelList[j];
                 saveValuesList.Add(PlayerPrefsWrapper.GetInt(PlayerPrefsKeys.GetLevelScoreKey(island.Id, level.Index), -1).ToString());
             }
         }
@@ -251,11 +251,11 @@ public class AndroidCloudSaver : MonoBehaviour
 
         for (int i = 0; i < islandList.Length; i++)
         {
-            Level[] tileList = islandList[i].Levels;
+            Level[] levelList = islandList[i].Levels;
 
-            for (int j = 0; j < tileList.Length && iter < matches.Count; j++)
+            for (int j = 0; j < levelList.Length && iter < matches.Count; j++)
             {
-                string levelScoreKeyString = PlayerPrefsKeys.GetLevelScoreKey(islandList[i].Id, tileList[j].Index);
+                string levelScoreKeyString = PlayerPrefsKeys.GetLevelScoreKey(islandList[i].Id, levelList[j].Index);
                 int localSavedLevelScorePlayerPrefs = PlayerPrefsWrapper.GetInt(levelScoreKeyString, -1);
                 int cloudSavedLevelScorePlayerPrefs = int.Parse(Regex.Replace(matches[iter++].Value, "[\\[\\]]", string.Empty));
 

@@ -164,11 +164,11 @@ public class AnimationAnchors : MonoBehaviour
 
     public void PlayDelayedTeleportEndSound()
     {
-        const float VIBRATION_DURAITON = 0.1f;
+        const float VIBRATION_DURATION = 0.1f;
         Action playSoundMethod = () => SoundEffectsPlayer.Instance.Play("sfx-gameplay-ari-teleport-2", false, false, 0.9f, 1.1f);
         // The sound waits 0.1 seconds, the vibration duration, through MEC so it does not need a
         // coroutine on this object.
-        Timing.CallDelayed(VIBRATION_DURAITON, playSoundMethod);
+        Timing.CallDelayed(VIBRATION_DURATION, playSoundMethod);
     }
 
     public void ShakeGrid()

@@ -70,11 +70,11 @@ public static class AsyncManager
 				while (coroutine.MoveNext()) {
 						// IYieldInstruction values such as WaitForRealSeconds are polled here once
 						// per frame instead of being handed to Unity, which cannot wait on them.
-						var the_special = coroutine.Current as IYieldInstruction;
-						if (the_special == null) {
+						var yieldInstruction = coroutine.Current as IYieldInstruction;
+						if (yieldInstruction == null) {
 								yield return coroutine.Current;
 						} else {
-								while (!the_special.IsFinished) {
+								while (!yieldInstruction.IsFinished) {
 										yield return new WaitForEndOfFrame ();
 										// Checked inside the wait as well, so a Stop ends a long
 										// custom wait at the next frame end.

@@ -132,7 +132,7 @@ public class ButtonLevel : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
     public void UpdateAppearance()
     {
         Text text = transform.Find("Text").GetComponent<Text>();
-        Image info = transform.Find("Back").GetComponent<Image>();
+        Image back = transform.Find("Back").GetComponent<Image>();
 
         Transform stars = transform.Find("Info");
 
@@ -150,24 +150,24 @@ public class ButtonLevel : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
         switch (State)
         {
             case States.Locked:
-                info.sprite = SpriteLocked;
-                info.color = Color.white;
+                back.sprite = SpriteLocked;
+                back.color = Color.white;
                 text.color = Color.white;
 
                 stars.Find("Lock").GetComponent<Image>().enabled = true;
                 break;
 
             case States.Unlocked:
-                info.sprite = SpriteSelected;
-                info.color = IslandObj.BtNotSelected;
+                back.sprite = SpriteSelected;
+                back.color = IslandObj.BtNotSelected;
                 text.color = IslandObj.TxtNotSelected;
 
                 DrawStars(stars);
                 stars.Find("Lock").GetComponent<Image>().enabled = false;
                 break;
             case States.Selected:
-                info.sprite = SpriteSelected;
-                info.color = IslandObj.BtSelected;
+                back.sprite = SpriteSelected;
+                back.color = IslandObj.BtSelected;
                 text.color = IslandObj.TxtSelected;
 
                 (GameScene.Instance as SceneLevelSelect).LevelToken.enabled = true;

@@ -45,10 +45,10 @@ public class ButtonMenu : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
 		}
 		// Split with no arguments breaks on whitespace, so "Music Button" selects the "Music"
 		// case. Names that match no case leave m_Method null, and the button does nothing.
-		var name = transform.name.Split();
+		var words = transform.name.Split();
 		// Null when the current scene is not a SceneLevel. Only the Next and Retry actions use it.
 		var sceneLevel = MonoBehaviourSingleton<GameScene>.Instance as SceneLevel;
-		switch(name[0])
+		switch(words[0])
 		{
 		case "Pause":
 			m_Method = delegate
@@ -115,10 +115,8 @@ public class ButtonMenu : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
 			m_Method = delegate 
 			{
 				// This runs 0.15 s later, so the click sound plays before the scene changes.
-				var stop = new System.Action (delegate(){
+				var changeScene = new System.Action (delegate(){
 					if (GameManager.Instance.IsLastLevelOfCurrentIsland()) {
-						Island nextIsland = GameManager.Instance.GetNextIsland();
-
 						if (GameManager.Instance.BufferedNextIsland != null && !GameManager.Instance.BufferedNextIsland.IsSpecial) {
 							// Shows the island unlock on the title screen only when this win is
 							// what unlocked the next island.
@@ -151,7 +149,7 @@ public class ButtonMenu : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
 				SoundEffectsPlayer.Instance.Play("sfx-botao-generico");
 				// The delay is timed by GameManager, so this object can be destroyed before the
 				// action runs.
-				GameManager.Instance.CallDelayed(stop, 0.15f);
+				GameManager.Instance.CallDelayed(changeScene, 0.15f);
 				CanClick = false;
 			};
 			break;
@@ -318,7 +316,7 @@ public class ButtonMenu : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
 		if (!CanClick)
 			return;
 		SoundEffectsPlayer.Instance.Play("sfx-botao-generico");
-		var stop = new System.Action (delegate {
+		var changeScene = new System.Action (delegate {
 			// Marks the next-island animation only after winning the last level of an island.
 			if (GameManager.Instance.WonLastLevel && GameManager.Instance.IsLastLevelOfCurrentIsland())
 			{
@@ -326,7 +324,7 @@ public class ButtonMenu : MonoBehaviour, IPointerDownHandler, IPointerUpHandler,
 			}
 			MonoBehaviourSingleton<GameScene>.Instance.Exit(GameScene.GameScenes.Title); 
 		});
-		GameManager.Instance.CallDelayed(stop, 0.15f);
+		GameManager.Instance.CallDelayed(changeScene, 0.15f);
 		CanClick = false;
 	}
 }

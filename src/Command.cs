@@ -27,7 +27,7 @@ public abstract class Command : UnityEngine.Object {
 			false);
 		
 		// Event will be triggered when the animation ends
-        EventHandler<AbstractCodeAnimation.AnimationEndedEventArgs> evt = (a, b) => {
+        EventHandler<AbstractCodeAnimation.AnimationEndedEventArgs> evt = (sender, e) => {
             if (animationEndedEvent != null)
                 animationEndedEvent();
         };

@@ -351,15 +351,13 @@ public class FlagMode : MonoBehaviourSingletonPersistent <FlagMode>
     /// Cancels running tweens first so a quick on/off toggle cannot leave two colour tweens
     /// fighting.
     /// </summary>
-    void FadeFlagGhost(bool _in)
+    void FadeFlagGhost(bool fadeIn)
     {
         SpriteRenderer[] instances = FlagGhost.GetComponentsInChildren<SpriteRenderer>();
         foreach (SpriteRenderer r in instances)
         {
             LeanTween.cancel(r.gameObject);
-            // Color.white - Color.black is white with alpha 0, so fading out keeps the colour and
-            // only drops opacity.
-            LeanTween.color(r.gameObject, _in ? Color.white : Color.white - Color.black, 0.2f);
+            LeanTween.color(r.gameObject, fadeIn ? Color.white : Sweeper.Colors.whiteClear, 0.2f);
         }
     }
 }

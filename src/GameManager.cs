@@ -22,13 +22,13 @@ public class GameManager : MonoBehaviour
     /// <summary>
     /// Seconds played since the last write to PlayerPrefs; UpdatePlaytime moves them into storage.
     /// </summary>
-    private float mPlaytimeElapsedSinceLastUpdateToPlayerfsPrefs;
+    private float mPlaytimeElapsedSinceLastUpdateToPlayerPrefs;
 
     #region TutorialStateVariables
     public bool AnimateNextIsland;
 
     private const int MAX_CONSECUTIVE_SPECIAL_TUT_CALLS = 2;
-    private const int MIN_CONSECTIVE_LOSSES_TO_SHOW_BASIC_ON_ISLAND_B = 1;
+    private const int MIN_CONSECUTIVE_LOSSES_TO_SHOW_BASIC_ON_ISLAND_B = 1;
     private int mBasicTutorialCount;
     private int mConsecutiveSpecialTutorialCalls;
     private int mNumberOfConsecutiveGameLossesWithoutTutorialShown;
@@ -79,13 +79,13 @@ public class GameManager : MonoBehaviour
     public void UpdatePlaytime()
     {
         // Adds the buffered time and then clears it, so no second of play time is counted twice.
-        PlayerPrefsWrapper.IncFloat(PlayerPrefsKeys.PLAYTIME, mPlaytimeElapsedSinceLastUpdateToPlayerfsPrefs);
-        mPlaytimeElapsedSinceLastUpdateToPlayerfsPrefs = 0f;
+        PlayerPrefsWrapper.IncFloat(PlayerPrefsKeys.PLAYTIME, mPlaytimeElapsedSinceLastUpdateToPlayerPrefs);
+        mPlaytimeElapsedSinceLastUpdateToPlayerPrefs = 0f;
     }
 
     private void Update()
     {
-        mPlaytimeElapsedSinceLastUpdateToPlayerfsPrefs += Time.deltaTime;
+        mPlaytimeElapsedSinceLastUpdateToPlayerPrefs += Time.deltaTime;
     }
 
     public void LoadAsync(int buildIndex, bool comingFromInitializationScript = false)
@@ -357,7 +357,7 @@ public class GameManager : MonoBehaviour
         // island 1 after enough losses.
         if ((CurrentIslandId == CurrentProgression.Islands[0].Id && CurrentLevelIndex < 7) ||
             (CurrentIslandId == CurrentProgression.Islands[0].Id && CurrentLevelIndex > 7 && mConsecutiveSpecialTutorialCalls >= MAX_CONSECUTIVE_SPECIAL_TUT_CALLS) ||
-            (CurrentIslandId == CurrentProgression.Islands[1].Id && CurrentLevelIndex > 1 && mNumberOfConsecutiveGameLossesWithoutTutorialShown >= MIN_CONSECTIVE_LOSSES_TO_SHOW_BASIC_ON_ISLAND_B))
+            (CurrentIslandId == CurrentProgression.Islands[1].Id && CurrentLevelIndex > 1 && mNumberOfConsecutiveGameLossesWithoutTutorialShown >= MIN_CONSECUTIVE_LOSSES_TO_SHOW_BASIC_ON_ISLAND_B))
         {
             // Outside tutorials, at least two deaths are needed before any tutorial shows.
             if (!fromTutorial && DeathsSinceLastTutorial < 2)

@@ -941,15 +941,15 @@ public class Grid : MonoBehaviour
 	{
 		if (PlayerDied) return;
 
-		Sweeper.Coord[] clicks =
+		Sweeper.Coord[] offsets =
 		     {
 			    new Sweeper.Coord(0, 1) , new Sweeper.Coord(0, -1) , new Sweeper.Coord(1, 0) ,
 			    new Sweeper.Coord(-1, 0)
 		    };
 
-		for (int i = 0; i < clicks.Length; ++i)
+		for (int i = 0; i < offsets.Length; ++i)
 		{
-			Sweeper.Coord sum = pos + clicks[i];
+			Sweeper.Coord sum = pos + offsets[i];
 
 			GridCell cell = GetCell(sum.X, sum.Y);
 
@@ -1957,19 +1957,19 @@ public class Grid : MonoBehaviour
 					});
 
 
-					void a()
+					void IncreaseRowCount()
 					{
 						RowNumbers[j].IncreaseCount();
 						RowNumbers[j].AnimShrink();
 					}
-					RowNumbers[j].AnimEnlarge(a);
+					RowNumbers[j].AnimEnlarge(IncreaseRowCount);
 
-					void b()
+					void IncreaseColumnCount()
 					{
 						ColumnNumbers[i].IncreaseCount();
 						ColumnNumbers[i].AnimShrink();
 					}
-					ColumnNumbers[i].AnimEnlarge(b);
+					ColumnNumbers[i].AnimEnlarge(IncreaseColumnCount);
 
 					ActivateRadialsAround(i, j);
 

@@ -88,9 +88,9 @@ public class MusicPlayer : MonoBehaviour
 
 		#region Private Methods
 
-		private void SetNewMusic (string newClip)
+		private void SetNewMusic (string newMusicID)
 		{
-				mCurrentlyPlayingMusicID = newClip;
+				mCurrentlyPlayingMusicID = newMusicID;
 		}
 
 		#endregion
@@ -188,9 +188,9 @@ public class MusicPlayer : MonoBehaviour
 				// durations.
 				if (mMusicIDQueue.Count > 0)
 				{
-						string currentQueue = mMusicIDQueue[0];
+						string queuedMusicID = mMusicIDQueue[0];
 						mMusicIDQueue.Clear();
-						FadeOutFadeIn(currentQueue, true, outTimer, inTimer);
+						FadeOutFadeIn(queuedMusicID, true, outTimer, inTimer);
 				}
 		}
 
@@ -201,9 +201,9 @@ public class MusicPlayer : MonoBehaviour
 		void Update()
 		{
 				if (!mIsFading && mMusicIDQueue.Count > 0) {
-						string currentQueue = mMusicIDQueue [0];
+						string queuedMusicID = mMusicIDQueue [0];
 						mMusicIDQueue.Clear ();
-						FadeOutFadeIn (currentQueue, true, DEFAULT_FADE_TIME, DEFAULT_FADE_TIME);
+						FadeOutFadeIn (queuedMusicID, true, DEFAULT_FADE_TIME, DEFAULT_FADE_TIME);
 				}		
 		}
 

@@ -191,7 +191,7 @@ public class SoundEffectsPlayer : MonoBehaviour
 								}
 						} else {
 								if (mLimitedConcurrentSounds.Contains (key)) {
-										bool stoleSomeone = false;
+										bool playedOnIdleSource = false;
 										float maxTime = 0;
 										int maxIndex = 0;
 										// Plays on the first idle source of the three. If all
@@ -204,11 +204,11 @@ public class SoundEffectsPlayer : MonoBehaviour
 												}
 												if (!mAudioSources [key] [i].isPlaying) {
 														mAudioSources [key] [i].Play ();
-														stoleSomeone = true;
+														playedOnIdleSource = true;
 														break;
 												}
 										}
-										if(!stoleSomeone) {
+										if(!playedOnIdleSource) {
 												mAudioSources[key][maxIndex].Play();
 										}
 								} else {

@@ -69,16 +69,16 @@ public class TutorialDynamic : MonoBehaviourSingletonPersistent<TutorialDynamic>
 	#endregion
 
 	public void GetCamera() {
-		Camera mainCamera = null;
+		Camera uiCamera = null;
 		foreach (Camera returnedCamera in Camera.allCameras) {
 			if (returnedCamera.name.Equals("UI Camera")) {
-				mainCamera = returnedCamera;
+				uiCamera = returnedCamera;
 				break;
 			}
 		}
 
-		if (mainCamera != null) {
-			transform.GetChild(0).GetComponent<Canvas>().worldCamera = mainCamera;
+		if (uiCamera != null) {
+			transform.GetChild(0).GetComponent<Canvas>().worldCamera = uiCamera;
 		}
 	}
 	private void Start() {
