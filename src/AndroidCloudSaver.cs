@@ -210,9 +210,7 @@ public class AndroidCloudSaver : MonoBehaviour
             saveDataString += "[" + saveValuesList[i] + "] ";
         }
 
-        byte[] saveDataBytes = Encoding.ASCII.GetBytes(saveDataString);
-
-        return saveDataBytes;
+        return Encoding.ASCII.GetBytes(saveDataString);
     }
 
     private void BytesToPlayerPrefs(byte[] bytes)

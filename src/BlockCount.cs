@@ -271,7 +271,7 @@ public class BlockCount : SpecialBlock
 	public void IncreaseCountBy1()
 	{
 		// Reads the first child TextMesh, which is expected to be Txt.
-		TextMesh txt = base.gameObject.GetComponentInChildren<TextMesh>();
+		TextMesh txt = gameObject.GetComponentInChildren<TextMesh>();
 		int counts = int.Parse(txt.text);
 		SetCount (counts + 1);
 	}

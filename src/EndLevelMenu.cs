@@ -160,7 +160,7 @@ public class EndLevelMenu : MonoBehaviourSingleton<EndLevelMenu>
         // count.
         for (int i = 0; i < lives; i++)
         {
-            var star = (Instantiate(UIStarPrefab, transform) as GameObject).GetComponent<RectTransform>();
+            var star = Instantiate(UIStarPrefab, transform).GetComponent<RectTransform>();
             // Each flying star starts at the matching star in the level bar, and that star is
             // hidden.
             star.position = MonoBehaviourSingleton<LevelStars>.Instance.Stars[i].position;

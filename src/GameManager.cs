@@ -383,7 +383,7 @@ public class GameManager : MonoBehaviour
         {
             if (GetCurrentLevel().IsTutorial) //Se for um nível de tutorial, mostra o tuto independente do número de mortes
             {
-                Timing.RunCoroutine(Dynamic.GetComponent<TutorialDynamic>()._RunTutorial(true, Grid.instance.IsTutorialStatic, TutorialDynamic.TutorialTypes.Special));
+                Timing.RunCoroutine(Dynamic._RunTutorial(true, Grid.instance.IsTutorialStatic, TutorialDynamic.TutorialTypes.Special));
             }
             else
             {

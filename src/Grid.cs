@@ -429,17 +429,14 @@ public class Grid : MonoBehaviour
 
 		Func<bool> WhileConditionPrepareForGridCreation = () =>
 		{
-			bool specialWorldInAsset = fromEditor;
-			if (specialWorldInAsset)
+			if (fromEditor)
 			{
 				const string GRID_CELL_PREFAB_NAME_IN_ASSET_MANAGM = "Grid Cell";
 				cellPrefab = Resources.Load(GRID_CELL_PREFAB_NAME_IN_ASSET_MANAGM) as GameObject;
 			}
 			else cellPrefab = GlobalPrefabs.Prefabs["Grid Cell"];
 
-			bool isCellPrefabReady = cellPrefab != null;
-
-			return isCellPrefabReady;
+			return cellPrefab != null;
 		};
 
 		// Cells are laid out centered on the grid: with Width 4 and SpacingX 2, x = 0 sits at (-2
@@ -497,9 +494,7 @@ public class Grid : MonoBehaviour
 
 				if (!fromEditor)
 				{
-					int currentIslandIndex;
-					GameManager.IslandIndexPair ip = GameManager.Instance.GetCurrentIslandIndexPair();
-					currentIslandIndex = ip.Index;
+					int currentIslandIndex = GameManager.Instance.GetCurrentIslandIndexPair().Index;
 
 					if (GameManager.Instance.IslandColors != null)
 						this.Base.color = GameManager.Instance.IslandColors[currentIslandIndex].c;
@@ -572,8 +567,7 @@ public class Grid : MonoBehaviour
 
 		// only works if taking the most bottom right block (sr[0..Width-1])
 
-		Vector3 point;
-		point = sr.bounds.center;
+		Vector3 point = sr.bounds.center;
 		point.x += sr.bounds.extents.x;
 		point.y -= sr.bounds.extents.y;
 
@@ -678,8 +672,8 @@ public class Grid : MonoBehaviour
 
 		for (int i = 0; i < Width; ++i)
 		{
-			ColumnNumbers[i] = (Instantiate(columnPrefab, Vector3.zero,
-												  Quaternion.identity) as GameObject).GetComponent<TextSelector>();
+			ColumnNumbers[i] = Instantiate(columnPrefab, Vector3.zero,
+												  Quaternion.identity).GetComponent<TextSelector>();
 			ColumnNumbers[i].transform.localPosition = GetCell(i, Height - 1).transform.localPosition + Vector3.up * TextSpacingY
 														   + new Vector3(0f, .44f, 0f);
 			ColumnNumbers[i].transform.name = "Text Selector Top " + i;
@@ -1247,8 +1241,7 @@ public class Grid : MonoBehaviour
 					// reinicia a grid de novo passando os pontos de morte
 
 					// roda essa promessa de delayed call no animator do player
-					float t = PlayerObject.GetComponent<CharacterAnimation>().DeadTime;
-					LeanTween.delayedCall(t, RestartGrid);
+					LeanTween.delayedCall(PlayerObject.GetComponent<CharacterAnimation>().DeadTime, RestartGrid);
 				}
 			}
 		}

@@ -132,7 +132,7 @@ public class IslandObject: MonoBehaviour
         for (int i = 0; i < setIslands.Length; i++)
         {
             if (setIslands[i].GetIslandId() == setId)
-                return setIslands[i] as IslandObject;
+                return setIslands[i];
         }
         return null;
     }

@@ -7,8 +7,6 @@ public class LevelStars : MonoBehaviourSingleton<LevelStars>
 
     private int m_StarCount;
 
-    public LevelStars() : base() { }
-
     // Use this for initialization
     public void Start ()
     {

@@ -58,7 +58,7 @@ public static class MegaWideCompatibility
     {
         // Height over width, so this assumes portrait. On 1080x2340 it is 2.1667, and divided by
         // 1.7778 gives 1.21875.
-        float actualAspectRatio = (float)Screen.height / (float)Screen.width;
+        float actualAspectRatio = (float)Screen.height / Screen.width;
         float standardAspectRatio = 16.0f / 9.0f;
 
         return actualAspectRatio / standardAspectRatio;
@@ -67,15 +67,13 @@ public static class MegaWideCompatibility
     public static float GetResizingFactorPercent()
     {
         // Greater than 1 on screens taller than 19.5:9.
-        float percent = GetResizingFactor() / MAX_RESIZING_FACTOR;
-        return percent;
+        return GetResizingFactor() / MAX_RESIZING_FACTOR;
     }
 
     public static bool IsMegaWide()
     {
         // True only when the factor is more than 1.01. Screens at or near 16:9, and wider ones,
         // are left unchanged.
-        bool isMegaWide = (GetResizingFactor() - 1.0f).CompareTo(0.01f) == 1;
-        return isMegaWide;
+        return (GetResizingFactor() - 1.0f).CompareTo(0.01f) == 1;
     }
 }

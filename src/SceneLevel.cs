@@ -205,11 +205,8 @@ public class SceneLevel : GameScene {
             levelName = GameTexts.Shared.LEVEL + " " + GameManager.Instance.GetCurrentIslandIndexPair().Island.Id + "-" + GameManager.Instance.GetCurrentLevel().Index;
         }
 
-        var endMenuText = TxtEndMenuLevel;
-        var text = levelName;
-
-        TxtTvLevel.text = text;
-        endMenuText.text = TxtMobileLevel.text = text;
+        TxtTvLevel.text = levelName;
+        TxtEndMenuLevel.text = TxtMobileLevel.text = levelName;
         TxtMobileLevel.text = levelName;
         this.TxtMobileResume.text = GameTexts.PauseScreen.RESUME;
     }

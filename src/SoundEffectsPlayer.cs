@@ -118,8 +118,7 @@ public class SoundEffectsPlayer : MonoBehaviour
 						return;
 				}
 
-				// 1.0 is the normal pitch; it only shares its value with the volume constant.
-				float pitch = DEFAULT_VOLUME;
+				float pitch = 1.0f;
 				if (randomizePitch) {
 						pitch = Random.Range (minRandomizePitchValue, maxRandomizePitchValue);
 				}

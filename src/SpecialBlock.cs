@@ -53,8 +53,7 @@ public abstract class SpecialBlock : Block {
             under.SetActive(true);
 
             LeanTween.color(under, Color.white, FadeDuration);
-            // White minus black is white with alpha 0, so this fades to transparent.
-            LeanTween.color(over, Color.white - Color.black, FadeDuration).setOnComplete(() =>
+            LeanTween.color(over, Sweeper.Colors.whiteClear, FadeDuration).setOnComplete(() =>
             {
                 over.SetActive(false);
             });
@@ -63,7 +62,7 @@ public abstract class SpecialBlock : Block {
             over.SetActive(true);
 
             LeanTween.color(over, Color.white, FadeDuration);
-            LeanTween.color(under, Color.white - Color.black, FadeDuration).setOnComplete(() =>
+            LeanTween.color(under, Sweeper.Colors.whiteClear, FadeDuration).setOnComplete(() =>
             {
                 under.SetActive(false);
             });

@@ -176,7 +176,7 @@ public class Sweeper
 		}
 
 		public Vector3 ToVector3(){
-			return new Vector3 ((float)X, (float)Y, 0f);
+			return new Vector3 (X, Y, 0f);
 		}
 
 		public override string ToString ()

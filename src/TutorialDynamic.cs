@@ -175,7 +175,7 @@ public class TutorialDynamic : MonoBehaviourSingletonPersistent<TutorialDynamic>
 		// already be hidden.
 		var go = TutorialMessageObj.GetComponentInChildren<Button>(true).gameObject;
 		if (go.activeInHierarchy) {
-			go.gameObject.SetActive(false);
+			go.SetActive(false);
 		}
 	}
 
@@ -185,7 +185,7 @@ public class TutorialDynamic : MonoBehaviourSingletonPersistent<TutorialDynamic>
 		LeanTween.moveLocal(Hint.gameObject, Vector3.up * 83, 0.1f);
 		var go = TutorialMessageObj.GetComponentInChildren<Button>(true).gameObject;
 		if (!go.activeInHierarchy) {
-			go.gameObject.SetActive(true);
+			go.SetActive(true);
 		}
 	}
 

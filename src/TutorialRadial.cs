@@ -4,8 +4,6 @@ using UnityEngine;
 
 public class TutorialRadial : SceneTutorialAbstract
 {
-	public TutorialRadial() { }
-
 	public override void Enter() {
 		Grid.instance.NewGrid();
 		Grid.instance.ResetGuides();
